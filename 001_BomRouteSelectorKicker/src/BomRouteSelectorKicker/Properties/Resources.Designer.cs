@@ -1,0 +1,86 @@
+namespace BomRouteSelectorKicker.Properties {
+    /// <summary>
+    ///   ローカライズされた文字列などを検索するための、厳密に型指定されたリソース クラスです。
+    /// </summary>
+    // このクラスは StronglyTypedResourceBuilder クラスから生成されました
+    // (これは ResGen または Visual Studio のようなツールを使用して生成されます)。
+    // メンバーを追加または削除するには、.ResX ファイルを編集してから、/str オプションを指定して
+    // ResGen を実行し直すか、または VS プロジェクトをビルドし直します。
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///   このクラスで使用されるキャッシュされた ResourceManager インスタンスを返します。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("BomRouteSelectorKicker.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   厳密に型指定されたこのリソース クラスを使用して、すべての検索リソースの
+        ///   現在のスレッドの CurrentUICulture プロパティをオーバーライドします。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        /// <summary>
+        ///   キーlpErrStcのString1に対して型 System.Object のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string MsgErr_ExceptionOCCURED {
+            get {
+                return ResourceManager.GetString("MsgErr_ExceptionOCCURED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   キーlpErrStcのString3に対して型 System.Object のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string MsgErr_FILE_NOTFOUND {
+            get {
+                return ResourceManager.GetString("MsgErr_FILE_NOTFOUND", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   キーlpErrStcのString6に対して型 System.Object のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string MsgErr_FILE_Read {
+            get {
+                return ResourceManager.GetString("MsgErr_FILE_Read", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   キーlpErrStcのString8に対して型 System.Object のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string MsgWarn_InvalidArguments {
+            get {
+                return ResourceManager.GetString("MsgWarn_InvalidArguments", resourceCulture);
+            }
+        }
+    }
+}
