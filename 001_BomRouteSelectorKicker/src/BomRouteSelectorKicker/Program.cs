@@ -59,6 +59,8 @@ namespace BomRouteSelectorKicker
                 return 0;
             }
 
+            bool isConvertOnly = cmd.HasParam(Command.CmdConv);
+
             //ファイル変換バッチ起動
             Command ec = Command.CreateConverter(cmd);
 
@@ -68,7 +70,7 @@ namespace BomRouteSelectorKicker
 
 
             //変換後のファイルとメール送信対象のファイルがちがうファイル
-            if (cmd.HasParam(Command.CmdConv))
+            if (isConvertOnly)
             {
                 return 0;
             }

@@ -107,7 +107,7 @@ namespace BomRouteSelectorKicker.Arguments
 
             // Group 1 is the key up to the first space or colon, group 2 is an optional ':', and
             // group 3 is the rest. For "-s:abc", the key is "s" and the value is "abc".
-            Regex exp = new Regex(@"-([^ :]+)((?::)?)(.*)$");
+            Regex exp = new Regex(@"^-([^ :]+)((?::)?)(.*)$");
             string currentKey = "";
 
             foreach (var wholeCmd in parseargs)
@@ -136,7 +136,7 @@ namespace BomRouteSelectorKicker.Arguments
                             // For "-s:abc", the offset is 3, so the value taken is "abc". With no
                             // colon, for "-sabc" the key is "sabc" and the value is empty.
                             int firstOffset = ("-" + currentKey + splieter).Length;
-                            val = wholeCmd.Substring(firstOffset, arg.Length - firstOffset);  // value location
+                            val = arg.Substring(firstOffset);  // value location
                         }
                     }
 

@@ -30,7 +30,7 @@ namespace BomRouteSelectorKicker.Config
         /// <summary>
         /// A line starting with '-' opens a key, so "-To" sets the current key to "To".
         /// </summary>
-        private readonly string keyPattern = @"^-(.+):*$";
+        private readonly string keyPattern = @"^-(.+?):*$";
 
         public LegacyMailSetting(string filepath)
             : base(filepath)

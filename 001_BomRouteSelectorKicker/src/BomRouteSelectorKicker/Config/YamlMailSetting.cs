@@ -19,7 +19,7 @@ namespace BomRouteSelectorKicker.Config
         /// Strips leading hyphens from a key, e.g. "--subject" becomes "subject". A key that does
         /// not match stays as it is.
         /// </summary>
-        private const string KeyPattern = @"^-*(.+):*$";
+        private const string KeyPattern = @"^-*(.+?):*$";
 
         /// <summary>
         /// Hides MailSetting.Enc with UTF-8 without a byte order mark. Code that names MailSetting
@@ -118,9 +118,10 @@ namespace BomRouteSelectorKicker.Config
                     {
                         key = matchResult.Groups[1].Value;
                     }
-                    // Each stored value holds lines joined by CRLF, and every line becomes a
+                    // Each stored value holds lines joined by CRLF (LF once read back from a YAML
+                    // literal block), and every line becomes a
                     // separate value, e.g. "a\r\nb" gives ["a", "b"].
-                    var values = param.Value.Split(new[] { "\r\n" }, StringSplitOptions.None);
+                    var values = param.Value.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
                     foreach (var val in values)
                     {
                         // Values are appended, so a key listed twice, or a second Initialize, adds

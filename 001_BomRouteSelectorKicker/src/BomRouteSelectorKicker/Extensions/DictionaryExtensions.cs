@@ -8,7 +8,7 @@ namespace BomRouteSelectorKicker.Extensions
         /// Returns true only when the key existed and was removed. A null dictionary or null key
         /// gives false instead of throwing.
         /// </summary>
-        public static bool TryRemove<TKey, TValue>(IDictionary<TKey, TValue> currentDictionary, TKey key)
+        public static bool TryRemove<TKey, TValue>(this IDictionary<TKey, TValue> currentDictionary, TKey key)
         {
             var result = false;
             if (currentDictionary != null && key != null)

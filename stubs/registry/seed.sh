@@ -1,0 +1,26 @@
+#!/usr/bin/env bash
+# Stand-in for the product installer's registry entries: writes them into Mono's file-backed
+# registry (the folder $MONO_REGISTRY_PATH), which Mono reads in place of the Windows registry.
+#   seed.sh ROOT   ROOT is the install folder the entries point at (made if missing)
+set -euo pipefail
+: "${MONO_REGISTRY_PATH:?set MONO_REGISTRY_PATH to the registry folder}"
+root=$(mkdir -p "$1" && cd "$1" && pwd)
+mkdir -p "$root/conf" "$root/config" "$root/BOMW8/bin"
+
+# key VALUE-NAME VALUE ... : one string value after another under the key path given first
+key() {
+  local dir="$MONO_REGISTRY_PATH/LocalMachine/$(echo "$1" | tr 'A-Z\\' 'a-z/')"
+  shift
+  mkdir -p "$dir"
+  {
+    echo '<values>'
+    while [ $# -gt 1 ]; do
+      printf '<value name="%s"\ntype="string">%s</value>\n' "$1" "$2"
+      shift 2
+    done
+    echo '</values>'
+  } > "$dir/values.xml"
+}
+
+key 'SOFTWARE\SAY Technologies\BOMW8\Agent\Variables' InstallToolsPath "$root/" SRS5CONF "$root/conf"
+key 'SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{56234408-C2AB-4319-8905-21991518C8FF}' InstallLocation "$root"
