@@ -1,0 +1,11 @@
+using Microsoft.AspNetCore.Identity;
+
+namespace BomReceiveService.Models
+{
+    /// <summary>
+    /// サービスのユーザー
+    /// </summary>
+    public class ApplicationUser : IdentityUser
+    {
+    }
+}

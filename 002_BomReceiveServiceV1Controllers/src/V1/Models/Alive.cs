@@ -1,0 +1,7 @@
+namespace BomReceiveService.V1.Models
+{
+    public class Alive
+    {
+        public string ApiVersion { get; set; }
+    }
+}
