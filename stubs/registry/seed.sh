@@ -24,3 +24,9 @@ key() {
 
 key 'SOFTWARE\SAY Technologies\BOMW8\Agent\Variables' InstallToolsPath "$root/" SRS5CONF "$root/conf"
 key 'SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{56234408-C2AB-4319-8905-21991518C8FF}' InstallLocation "$root"
+
+# The stand-in child programs, where the installer puts the real ones: MxMail in the agent's bin,
+# BomRouteSelector beside the kicker.
+here=$(cd "$(dirname "$0")/../.." && pwd)
+cp "$here"/stubs/MxMail/bin/Debug/net48/{MxMail.exe,YamlDotNet.dll} "$root/BOMW8/bin/"
+cp "$here/stubs/BomRouteSelector/bin/Debug/net48/BomRouteSelector.exe" "$here/001_BomRouteSelectorKicker/bin/Debug/net48/"

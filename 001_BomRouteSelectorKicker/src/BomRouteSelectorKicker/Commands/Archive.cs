@@ -35,9 +35,9 @@ namespace BomRouteSelectorKicker.Commands
         public override void Warm()
         {
             // HTTPS用の設定ファイルが指定されたかどうか
-            if (!string.IsNullOrEmpty(Cmd.HttpsIniPath))
+            if (File.Exists(Cmd.HttpsIniPath))
             {
-                // --httpsini and --application are exclusive; a set HTTPS INI path wins.
+                // --httpsini and --application are exclusive; an existing HTTPS INI file wins.
                 SubmoduleParameters.Add($"--httpsini \"{Cmd.HttpsIniPath}\"");
             }
             else

@@ -285,15 +285,16 @@ namespace BomRouteSelectorKicker.Commands
             {
                 using (Process p = Process.Start(psInfo))
                 {
-                    // Waiting for exit before reading standard output can block if the child fills
-                    // the pipe buffer. Standard error is redirected but never read.
+                    // Both pipes are drained before waiting, so a child with much output cannot
+                    // block on a full pipe buffer.
+                    var standardError = p.StandardError.ReadToEndAsync();
+                    standardOut = p.StandardOutput.ReadToEnd();
                     p.WaitForExit();
+                    standardOut += standardError.Result;
                     if (!p.ExitCode.Equals(0))
                     {
                         returnCode = p.ExitCode;
                     }
-
-                    standardOut = p.StandardOutput.ReadToEnd();
                 }
 
                 // Settings entries that do not parse as integers are skipped. Only the first match

@@ -31,7 +31,7 @@ namespace BomRouteSelectorKicker.Commands
 
         public override void Warm()
         {
-            if ( !string.IsNullOrEmpty(Cmd.HttpsIniPath) )
+            if ( File.Exists(Cmd.HttpsIniPath) )
             {
                 SubmoduleParameters.Add("--httpsini \"" + Cmd.HttpsIniPath + "\"");
             }

@@ -24,7 +24,7 @@ namespace BomRouteSelectorKicker.Commands
 
         public override void Warm()
         {
-            if (!String.IsNullOrEmpty(Cmd.HttpsIniPath))
+            if (File.Exists(Cmd.HttpsIniPath))
             {
                 SubmoduleParameters.Add("--httpsini \"" + Cmd.HttpsIniPath + "\"");
             }
