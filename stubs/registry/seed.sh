@@ -30,3 +30,7 @@ key 'SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{56234408-C2AB-4319-890
 here=$(cd "$(dirname "$0")/../.." && pwd)
 cp "$here"/stubs/MxMail/bin/Debug/net48/{MxMail.exe,YamlDotNet.dll} "$root/BOMW8/bin/"
 cp "$here/stubs/BomRouteSelector/bin/Debug/net48/BomRouteSelector.exe" "$here/001_BomRouteSelectorKicker/bin/Debug/net48/"
+
+# The report ETL's data folder (configuration and logs), as the agent's installer registers it.
+mkdir -p "$root/ProgramData"
+key 'SOFTWARE\GarleLia\BOMW8' ProgramData "$root/ProgramData"

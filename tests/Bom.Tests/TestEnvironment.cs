@@ -21,6 +21,21 @@ namespace Bom.Tests
 
         public static string Root { get; }
 
+        /// <summary>The checkout, found upwards from the test assembly.</summary>
+        public static string RepoRoot
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "Bom.slnx")))
+                {
+                    dir = Path.GetDirectoryName(dir);
+                }
+
+                return dir;
+            }
+        }
+
         public static string NewFolder(string name)
         {
             string dir = Path.Combine(Root, name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));

@@ -675,7 +675,7 @@ namespace ReportETLConfigure.DB
                     while (maxTerm <= limit)
                     {
                         Log.Logger.Instance.Debug(maxTerm.ToString());
-                        tds.Add(new TermDATA(exec: ExeTime, begin: maxTerm, month: Env.BD.TermOfMonths, day: Env.BaseDate.Day));
+                        tds.Add(new TermDATA(dt: ExeTime, sd: maxTerm, tom: Env.BD.TermOfMonths, day: Env.BaseDate.Day));
                         maxTerm = Env.BD.NextTarget(maxTerm);
                     }
                 }
@@ -2560,9 +2560,7 @@ namespace ReportETLConfigure.DB
                     }
                     else
                     {
-                        // RollBack receives the bare prefix, not the per-instance name given to
-                        // Begin.
-                        RollBack(msg);
+                        RollBack(msg + insId.ToString());
                     }
                     ShrinkLog();
                 }
@@ -4029,9 +4027,9 @@ namespace ReportETLConfigure.DB
                 }
                 if (!isSuccess)
                 {
-                    foreach (var param in command.Parameters)
+                    foreach (var sqlParam in command.Parameters)
                     {
-                        string disp = param.ToString() + ":" + command.Parameters[param.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[param.ToString()].Value == null ? String.Empty : command.Parameters[param.ToString()].Value.ToString());
+                        string disp = sqlParam.ToString() + ":" + command.Parameters[sqlParam.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[sqlParam.ToString()].Value == null ? String.Empty : command.Parameters[sqlParam.ToString()].Value.ToString());
                         Log.Logger.Instance.Error(disp);
                     }
                 }
@@ -4122,9 +4120,9 @@ namespace ReportETLConfigure.DB
                 }
                 if (!isSuccess)
                 {
-                    foreach (var param in command.Parameters)
+                    foreach (var sqlParam in command.Parameters)
                     {
-                        string disp = param.ToString() + ":" + command.Parameters[param.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[param.ToString()].Value == null ? String.Empty : command.Parameters[param.ToString()].Value.ToString());
+                        string disp = sqlParam.ToString() + ":" + command.Parameters[sqlParam.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[sqlParam.ToString()].Value == null ? String.Empty : command.Parameters[sqlParam.ToString()].Value.ToString());
                         Log.Logger.Instance.Error(disp);
                     }
                 }
@@ -4203,9 +4201,9 @@ namespace ReportETLConfigure.DB
                 }
                 if (!isSuccess)
                 {
-                    foreach (var param in command.Parameters)
+                    foreach (var sqlParam in command.Parameters)
                     {
-                        string disp = param.ToString() + ":" + command.Parameters[param.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[param.ToString()].Value == null ? String.Empty : command.Parameters[param.ToString()].Value.ToString());
+                        string disp = sqlParam.ToString() + ":" + command.Parameters[sqlParam.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[sqlParam.ToString()].Value == null ? String.Empty : command.Parameters[sqlParam.ToString()].Value.ToString());
                         Log.Logger.Instance.Error(disp);
                     }
                 }
@@ -4282,9 +4280,9 @@ namespace ReportETLConfigure.DB
                 }
                 if (!isSuccess)
                 {
-                    foreach (var param in command.Parameters)
+                    foreach (var sqlParam in command.Parameters)
                     {
-                        string disp = param.ToString() + ":" + command.Parameters[param.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[param.ToString()].Value == null ? String.Empty : command.Parameters[param.ToString()].Value.ToString());
+                        string disp = sqlParam.ToString() + ":" + command.Parameters[sqlParam.ToString()].SqlDbType.ToString() + ":" + (command.Parameters[sqlParam.ToString()].Value == null ? String.Empty : command.Parameters[sqlParam.ToString()].Value.ToString());
                         Log.Logger.Instance.Error(disp);
                     }
                 }

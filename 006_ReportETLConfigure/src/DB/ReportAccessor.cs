@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using ReportETLConfigure.Common;
 using ReportETLConfigure.ETL;
-using ReportETLConfigure.Services;
 using ReportETLConfigure.Log;
 
 namespace ReportETLConfigure.DB {

@@ -841,6 +841,20 @@ string mYValue = "0", string mYCond = "0", string mRValue = "0", string mRCond =
             }
         }
 
+        /// <summary>
+        /// The base date of a first configuration: the first of this month, one month a term.
+        /// </summary>
+        public BaseDate()
+            : this(new XElement(BomETLConfigure.PTargets,
+                new XElement(BomETLConfigure.PMeta, BomETLConfigure.CBaseDate),
+                new XElement(BomETLConfigure.PTarget,
+                    new XElement(PYear, DateTime.Today.Year),
+                    new XElement(PMonth, DateTime.Today.Month),
+                    new XElement(PDay, 1),
+                    new XElement(PTOM, 1))))
+        {
+        }
+
         public BaseDate(XElement elm) : base(elm)
         {
             elm = elm.Element(BomETLConfigure.PTarget);

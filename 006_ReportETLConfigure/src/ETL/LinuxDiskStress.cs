@@ -21,12 +21,12 @@ namespace ReportETLConfigure.ETL
         /// <summary>
         /// xml配置檔 標籤
         /// </summary>		
-        public static XName PCounter = BradenoETLConfigure.ns + "Counter";
+        public static XName PCounter = BomETLConfigure.ns + "Counter";
 
         /// <summary>
         /// xml配置檔 標籤
         /// </summary>		
-        public static XName PDrive = BradenoETLConfigure.ns + "Drive";
+        public static XName PDrive = BomETLConfigure.ns + "Drive";
         #endregion
 
         private const string drive = "Drive";
@@ -62,7 +62,7 @@ namespace ReportETLConfigure.ETL
         /// </summary>
         public static string ItemKey
         {
-            get { return BradenoETLConfigure.CLinuxDiskStress; }
+            get { return BomETLConfigure.CLinuxDiskStress; }
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace ReportETLConfigure.ETL
         /// </summary>
         public LinuxDiskStress()
             : base(new XElement(
-                BradenoETLConfigure.PTarget,
+                BomETLConfigure.PTarget,
                 new XElement(ETLItem.PKind, ItemType),
                 new XElement(ETLItem.PObject),
                 new XElement(ETLItem.PValue)

@@ -21,7 +21,7 @@ namespace ReportETLConfigure.ETL
         /// <summary>
         /// xml配置檔 標籤
         /// </summary>		
-        public static XName PCounter = BradenoETLConfigure.ns + "Counter";
+        public static XName PCounter = BomETLConfigure.ns + "Counter";
         #endregion
         private const string category = "Category";
         private const string counter = "Counter";
@@ -56,7 +56,7 @@ namespace ReportETLConfigure.ETL
         /// </summary>
         public static string ItemKey
         {
-            get { return BradenoETLConfigure.CLinuxNetworkInterface; }
+            get { return BomETLConfigure.CLinuxNetworkInterface; }
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace ReportETLConfigure.ETL
         /// </summary>
         public LinuxNetworkInterface()
             : base(new XElement(
-                BradenoETLConfigure.PTarget,
+                BomETLConfigure.PTarget,
                 new XElement(ETLItem.PKind, ItemType),
                 new XElement(ETLItem.PObject),
                 new XElement(ETLItem.PValue)

@@ -17,27 +17,27 @@ namespace ReportETLConfigure.ETL
         /// <summary>
         /// Event Logs xml配置檔 標籤
         /// </summary>		
-        public static XName PLogSource = BradenoETLConfigure.ns + "LogSource";
+        public static XName PLogSource = BomETLConfigure.ns + "LogSource";
 
         /// <summary>
         /// Event Logs xml配置檔 標籤
         /// </summary>		
-        public static XName PLogType = BradenoETLConfigure.ns + "LogType";
+        public static XName PLogType = BomETLConfigure.ns + "LogType";
 
         /// <summary>
         /// Event Logs xml配置檔 標籤
         /// </summary>		
-        public static XName PSourceName = BradenoETLConfigure.ns + "SRC";
+        public static XName PSourceName = BomETLConfigure.ns + "SRC";
 
         /// <summary>
         /// Event Logs xml配置檔 標籤
         /// </summary>		
-        public static XName PLogLevel = BradenoETLConfigure.ns + "LogLevel";
+        public static XName PLogLevel = BomETLConfigure.ns + "LogLevel";
 
         /// <summary>
         /// Event Logs xml配置檔 標籤
         /// </summary>		
-        public static XName PEventID = BradenoETLConfigure.ns + "ID";
+        public static XName PEventID = BomETLConfigure.ns + "ID";
         #endregion
 
         private const string category = "Category";
@@ -160,7 +160,7 @@ namespace ReportETLConfigure.ETL
         /// </summary>
         public LinuxTextLog()
             : base(new XElement(
-                BradenoETLConfigure.PTarget,
+                BomETLConfigure.PTarget,
                 new XElement(ETLItem.PKind),
                 new XElement(ETLItem.PObject),
                 new XElement(ETLItem.PValue)
@@ -175,7 +175,7 @@ namespace ReportETLConfigure.ETL
         /// </summary>
         public static string ItemKey
         {
-            get { return BradenoETLConfigure.CLinuxTextLog; }
+            get { return BomETLConfigure.CLinuxTextLog; }
         }
 
         /// <summary>

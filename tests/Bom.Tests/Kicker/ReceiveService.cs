@@ -16,12 +16,6 @@ namespace Bom.Tests.Kicker
 
         public ReceiveService()
         {
-            string repo = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Bom.slnx")))
-            {
-                repo = Path.GetDirectoryName(repo);
-            }
-
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -29,7 +23,7 @@ namespace Bom.Tests.Kicker
 
             string folder = TestEnvironment.NewFolder("receive");
             SavePath = Path.Combine(folder, "notify");
-            string bin = Path.Combine(repo, "002_BomReceiveServiceV1Controllers", "bin", "Debug", "net10.0");
+            string bin = Path.Combine(TestEnvironment.RepoRoot, "002_BomReceiveServiceV1Controllers", "bin", "Debug", "net10.0");
             var info = new ProcessStartInfo("dotnet", $"BomReceiveService.dll --urls https://localhost:{Port}")
             {
                 WorkingDirectory = bin,
