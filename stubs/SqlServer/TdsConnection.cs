@@ -671,6 +671,16 @@ namespace SqlServerStandIn
                     Encoding enc = type == 0xE7 || type == 0xEF ? Encoding.Unicode : Encoding.Latin1;
                     return (name, b == null ? null : enc.GetString(b), NpgsqlDbType.Text);
                 }
+                case 0x63: // NTEXT
+                case 0x23: // TEXT
+                {
+                    Take(4);
+                    Take(5);
+                    int len = BitConverter.ToInt32(Take(4), 0);
+                    byte[] b = len < 0 ? null : Take(len);
+                    Encoding enc = type == 0x63 ? Encoding.Unicode : Encoding.Latin1;
+                    return (name, b == null ? null : enc.GetString(b), NpgsqlDbType.Text);
+                }
                 default:
                     throw new NotSupportedException("TDS parameter type 0x" + type.ToString("X2"));
             }

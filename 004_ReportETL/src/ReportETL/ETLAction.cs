@@ -159,9 +159,9 @@ namespace ReportETL
                 close(ref ra, ref aa);
                 return -104;
             }
-            // Except is a set difference, so duplicates are dropped too. With no instances left,
-            // the run returns 0 before any term is registered or written.
-            fullInstances = fullInstances.Except(aa.ExtInstances).ToList();
+            // Excluded instances are matched by id alone, the only field they carry. With no
+            // instances left, the run returns 0 before any term is registered or written.
+            fullInstances = fullInstances.Where(r => !aa.ExtInstances.Any(e => e.InstanceId == r.InstanceId)).ToList();
             if(fullInstances.Count == 0)
             {
                 close(ref ra, ref aa);
@@ -187,7 +187,7 @@ namespace ReportETL
                     {
                         //TermId id Get Fail
                         Logger.Instance.Error("TermId Updating Fail...");
-                        throw new Exception(LastErrMsg);
+                        throw new Exception(ra.LastErrorMsg);
                     }
 
                     //サンプリング対象データ
@@ -303,14 +303,14 @@ namespace ReportETL
                         {
                             //世代インスタンス設定情報取得失敗
                             Logger.Instance.Error(aa.LastErrorMsg);
-                            throw new Exception(LastErrMsg);
+                            throw new Exception(aa.LastErrorMsg);
                         }
                         Logger.Instance.Trace("GetInventory ...[" + ins.InstanceId.ToString() + ":" + inventoryItem.Count.ToString() + "]");
                         if (!ra.SetInventory(term.StartDate, term.InventoryTableName, ref inventoryById))
                         {
                             //世代インスタンス設定情報保存失敗
                             Logger.Instance.Error(ra.LastErrorMsg);
-                            throw new Exception(LastErrMsg);
+                            throw new Exception(ra.LastErrorMsg);
                         }
                     }
 

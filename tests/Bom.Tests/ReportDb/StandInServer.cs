@@ -47,6 +47,8 @@ namespace Bom.Tests.ReportDb
             Run("dotnet", $"SqlServerStandIn.dll --login {ReportUser} {ReportPassword}");
             Run("dotnet", $"SqlServerStandIn.dll --login {ArchiveUser} {ArchivePassword}");
             Run("dotnet", "SqlServerStandIn.dll --script bom_report \"" + Path.Combine(sql, "ReportSchema.sql") + "\"");
+            Run("dotnet", "SqlServerStandIn.dll --script bom6_archive \"" + Path.Combine(sql, "ArchiveSchema.sql") + "\"");
+            Run("dotnet", "SqlServerStandIn.dll --script bom6_archive \"" + Path.Combine(TestEnvironment.RepoRoot, "tests", "Bom.Tests", "ReportDb", "ArchiveData.sql") + "\"");
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
