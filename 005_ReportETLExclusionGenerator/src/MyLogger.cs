@@ -47,6 +47,7 @@ namespace ReportETLExclusionGenerator
                 logDir = Path.GetFullPath(logDir);
             }
 
+            Directory.CreateDirectory(logDir);
             string logPath = Path.Combine(logDir, log);
             string errLogPath = Path.Combine(logDir, err);
             

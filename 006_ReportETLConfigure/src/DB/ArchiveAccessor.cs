@@ -15,7 +15,7 @@ namespace ReportETLConfigure.DB
     /// <summary>
     /// To access to ArchiveDB directoly
     /// </summary>
-    public class ArchiveAccessor : Accessor
+    public class ArchiveAccessor : Accessor, ReportETLConfigure.Interfaces.IArchiveAccessor
     {
         public List<BomInstanceDATA> ExtInstances { get; protected set; }
         /// <summary>
@@ -44,6 +44,17 @@ namespace ReportETLConfigure.DB
         {
             Logger.Instance.Trace("");
             return false;
+        }
+
+        public List<BomInstanceDATA> GetInstances(DateTime startDate, DateTime endDate)
+        {
+            var instances = new List<BomInstanceDATA>();
+            if (!GetInstances(startDate, endDate, ref instances))
+            {
+                throw new InvalidOperationException(LastErrorMsg);
+            }
+
+            return instances;
         }
         /// <summary>
         /// * WindowsInformationで必要とした、

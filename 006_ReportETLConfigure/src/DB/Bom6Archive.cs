@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.Linq;
 using ReportETLConfigure.ETL;
-using ReportETLConfigure.Interfaces;
 using ReportETLConfigure.Log;
 
 namespace ReportETLConfigure.DB
@@ -14,24 +13,13 @@ namespace ReportETLConfigure.DB
     /// Reads the archive database (bom6_archive, Sql/ArchiveSchema.sql): instances, monitor items,
     /// collected values and inventories.
     /// </summary>
-    public class Bom6Archive : ArchiveAccessor, IArchiveAccessor
+    public class Bom6Archive : ArchiveAccessor
     {
         public Bom6Archive(ReportETLConfigure.ETL.ConnectionInfo ci)
             : base(ci.Server, ci.Name, ci.UserPlain, ci.PassPlain,
                    ci.DbConTimeOut, ci.DbConRetryCnt, ci.DbConRetryInt, ci.DbCmdTimeOut,
                    ci.TrustedCon, ci.Pooling, ci.MaxPoolSize, ci.MinPoolSize)
         {
-        }
-
-        public List<BomInstanceDATA> GetInstances(DateTime startDate, DateTime endDate)
-        {
-            var instances = new List<BomInstanceDATA>();
-            if (!GetInstances(startDate, endDate, ref instances))
-            {
-                throw new InvalidOperationException(LastErrorMsg);
-            }
-
-            return instances;
         }
 
         /// <summary>The instances that collected values or inventory between sd and ed.</summary>

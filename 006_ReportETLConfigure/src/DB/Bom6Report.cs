@@ -9,7 +9,7 @@ using System.Data.SqlTypes;
 
 namespace ReportETLConfigure.DB
 {
-    public class Bom6Report : ReportAccessor
+    public class Bom6Report : ReportAccessor, ReportETLConfigure.Interfaces.IReportRepository
     {
         #region 環境情報
         private const string ConfIS_RUNNING = "IS_RUNNING";
@@ -4397,6 +4397,59 @@ namespace ReportETLConfigure.DB
             return ret;
         }
         #endregion
+
+        /// <summary>
+        /// Deletes each instance's rows from t_instance, t_summary_report_data and every monthly
+        /// table, in one transaction an instance; a failed instance is rolled back and recorded,
+        /// and the next one goes on.
+        /// </summary>
+        public ReportETLConfigure.DTOs.CleanupResult DeleteInstancesCompletely(List<int> instanceIds)
+        {
+            var result = new ReportETLConfigure.DTOs.CleanupResult();
+            var tables = new List<string>();
+            bool listed = GetDataTableList(ref tables);
+            tables.InsertRange(0, new[] { "t_instance", "t_summary_report_data" });
+            foreach (int id in instanceIds)
+            {
+                string name = "DeleteInstance" + id.ToString();
+                if (!listed)
+                {
+                    result.AddFailure(id, this.LastErrorMsg);
+                    continue;
+                }
+
+                Begin(name);
+                try
+                {
+                    foreach (string table in tables)
+                    {
+                        var delete = Builders.SqlDeleteCommandBuilder.BuildDeleteFromTableCommand(table, id);
+                        using (var command = CreateCommand())
+                        {
+                            command.CommandText = delete.Sql;
+                            foreach (var param in delete.Parameters)
+                            {
+                                command.Parameters.Add(param.Key, System.Data.SqlDbType.Int).Value = param.Value;
+                            }
+
+                            Log.Logger.Instance.Info(string.Format("{0}: instance {1}: {2} rows deleted", table, id, command.ExecuteNonQuery()));
+                        }
+                    }
+
+                    Commit();
+                    result.AddSuccess(id);
+                }
+                catch (Exception e) when (e is System.Data.SqlClient.SqlException || e is ArgumentException || e is InvalidOperationException)
+                {
+                    this.LastErrorMsg = e.Message;
+                    RollBack(name);
+                    result.AddFailure(id, e.Message);
+                }
+            }
+
+            Log.Logger.Instance.Info(result.GetSummary());
+            return result;
+        }
 
         #region 汎用的な実行
         /// <summary>
