@@ -289,11 +289,12 @@ namespace SqlServerStandIn
                         await _tx.RollbackAsync("standin_statement");
                     }
 
-                    Console.Error.WriteLine(e.MessageText + "\n  in: " + statement.Sql);
                     if (e.SqlState == "42804" && e.MessageText.StartsWith("UNION types", StringComparison.Ordinal))
                     {
                         throw;
                     }
+
+                    Console.Error.WriteLine(e.MessageText + "\n  in: " + statement.Sql);
 
                     throw new SqlError(50000, 16, e.MessageText);
                 }

@@ -230,7 +230,7 @@ namespace SqlServerStandIn
             int i = tokens.FindIndex(t => t.Is("EXISTS"));
             int open = tokens.FindIndex(i, t => t.Is("("));
             int close = Matching(tokens, open);
-            string condition = Join(RewriteTokens(tokens.Skip(1).Take(close).ToList()));
+            string condition = Join(RewriteTokens(tokens.Skip(i).Take(close - i + 1).ToList()));
             string body = RewriteStatement(tokens.Skip(close + 1).ToList(), statement);
             return "DO $standin$ BEGIN IF " + condition + " THEN " + body + "; END IF; END $standin$";
         }

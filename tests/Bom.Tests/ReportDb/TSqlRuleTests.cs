@@ -50,7 +50,9 @@ namespace Bom.Tests.ReportDb
                 Assert.Equal("ab", Scalar("SELECT N'a' + 'b'"));
                 Assert.Equal(1, Scalar("SELECT count(*) FROM (SELECT '20100' AS code) c WHERE code = 20100"));
                 Assert.Equal("x y", Scalar("SELECT (SELECT v AS [data()] FROM (SELECT 'x' AS v UNION SELECT 'y') t FOR XML PATH('')) AS joined"));
-                Assert.Equal(DBNull.Value, Scalar("IF EXISTS (SELECT 1 FROM sysobjects WHERE id = OBJECT_ID('dbo.v_none')) DROP VIEW dbo.v_none") ?? DBNull.Value);
+                new SqlCommand("CREATE VIEW dbo.v_rule AS SELECT 1 AS one", conn).ExecuteNonQuery();
+                new SqlCommand("IF EXISTS (SELECT 1 FROM sysobjects WHERE id = OBJECT_ID('dbo.v_rule')) DROP VIEW dbo.v_rule", conn).ExecuteNonQuery();
+                Assert.Equal(0, Scalar("SELECT count(*) FROM sysobjects WHERE name = 'v_rule'"));
             }
         }
     }

@@ -98,9 +98,10 @@ namespace ReportSetting.UI {
         /// 戻るボタン
         /// </summary>
         private void buttonPrev_Click(object sender, EventArgs e) {
-            this.DialogResult = DialogResult.No;
-            // canClose must be set before Close so FormClosing skips the cancel confirmation.
+            // canClose must be set before DialogResult, which may close the modal form at once, so
+            // FormClosing skips the cancel confirmation.
             this.canClose = true;
+            this.DialogResult = DialogResult.No;
             Close();
         }
 
@@ -109,8 +110,8 @@ namespace ReportSetting.UI {
         /// </summary>
         private void buttonNext_Click(object sender, EventArgs e) {
             if(Validation()) {
-                this.DialogResult = DialogResult.Yes;
                 this.canClose = true;
+                this.DialogResult = DialogResult.Yes;
                 Close();
             } else {
                 MessageBox.Show(this, this.ValidMsg, ReportSetting.Properties.Resources.Type_Error, MessageBoxButtons.OK, MessageBoxIcon.Stop);

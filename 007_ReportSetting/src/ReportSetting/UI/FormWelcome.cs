@@ -45,10 +45,10 @@ namespace ReportSetting.UI
         /// <param name="e"></param>
         private void buttonNext_Click(object sender, EventArgs e)
         {
-            // DialogResult and canClose are set before Close so that FormClosing lets the form
-            // close without the cancel confirmation.
-            this.DialogResult = DialogResult.Yes;
+            // canClose is set first: setting DialogResult on a modal form may close it at once,
+            // and FormClosing must then let it close without the cancel confirmation.
             this.canClose = true;
+            this.DialogResult = DialogResult.Yes;
             this.Close();
         }
 

@@ -936,6 +936,12 @@ namespace ReportSetting.WizardSequence
             this.Form = new FormFinished();
         }
 
+        public override bool Validation()
+        {
+            // What the steps set is written to the configuration that ReportETL reads.
+            return this.Prop.SaveConfiguration();
+        }
+
         public override void SetVersionInfo()
         {
             this.Form.SetVersionInfoString(
