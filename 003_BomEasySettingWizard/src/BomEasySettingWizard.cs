@@ -212,6 +212,8 @@ namespace BomEasySettingWizard
 
             // wizardの終了イベントハンドラを登録
             WizardCompleted += new WizardCompletedEventHandler(host_WizardCompleted);
+            FormClosing += WizardHost_FormClosing;
+            FormClosed += WizardHost_FormClosed;
 
             //ランタイムエラー吐き出し用テキストボックスへの関連付け
             _logger.AttachLogging(this.Controls);
@@ -283,7 +285,7 @@ namespace BomEasySettingWizard
                 }
                 else
                 {
-                    _logger.Error(string.Format(Resources.PluginNotExists, setting.ModuleName));
+                    _logger.Error(string.Format(Resources.PluginNotExists, setting.ModuleName, setting.NameSpaceClass));
                 }
             }
         }

@@ -34,3 +34,8 @@ cp "$here/stubs/BomRouteSelector/bin/Debug/net48/BomRouteSelector.exe" "$here/00
 # The report ETL's data folder (configuration and logs), as the agent's installer registers it.
 mkdir -p "$root/ProgramData"
 key 'SOFTWARE\GarleLia\BOMW8' ProgramData "$root/ProgramData"
+
+# The agent's installer files (install batch and bin) that 003's export copies into a package.
+mkdir -p "$root/InstallerFiles/bin"
+[ -f "$root/InstallerFiles/install.bat" ] || echo "@echo install" > "$root/InstallerFiles/install.bat"
+key 'SOFTWARE\SAY Technologies\BOMW8\EasySettingWizard' InstallerFilesDir "$root/InstallerFiles"

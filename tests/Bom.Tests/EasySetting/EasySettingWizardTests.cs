@@ -1,0 +1,59 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Bom.Tests.EasySetting
+{
+    /// <summary>
+    /// The wizard reads its page settings and plug-ins beside the program that runs it, so it runs
+    /// in tests/EasySettingDriver, a process of its own that clicks through the host's own pages.
+    /// </summary>
+    public class EasySettingWizardTests
+    {
+        private static string RunDriver(params string[] args)
+        {
+            string exe = Path.Combine(TestEnvironment.RepoRoot, "tests", "EasySettingDriver", "bin", "Debug", "net48", "EasySettingDriver.exe");
+            var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
+            using (Process driver = Process.Start(info))
+            {
+                string output = driver.StandardOutput.ReadToEnd();
+                driver.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ANewPackageWithTheFunctionExportsItsFiles()
+        {
+            string root = TestEnvironment.NewFolder("easysetting");
+            string files = Path.Combine(root, "InstallerFiles");
+            Directory.CreateDirectory(Path.Combine(files, "bin"));
+            File.WriteAllText(Path.Combine(files, "install.bat"), "@echo install");
+            File.WriteAllText(Path.Combine(files, "bin", "agent.dll"), "bin");
+            string installer = Path.Combine(root, "Installer");
+            Directory.CreateDirectory(installer);
+            File.WriteAllText(Path.Combine(installer, "BOM8.msi"), "msi");
+            string output = Path.Combine(root, "Output");
+            Directory.CreateDirectory(output);
+            TestEnvironment.SetMachineValue(@"SOFTWARE\SAY Technologies\BOMW8\EasySettingWizard", "InstallerFilesDir", files);
+
+            string log = RunDriver("export", installer, output, "value-1");
+
+            // The stand-in function's page joins the pages when it is ticked.
+            Assert.Contains("pages: 1,2,10,100,101,102", log);
+            Assert.Contains("complete: 設定パッケージを作成しました。", log);
+            string package = Assert.Single(Directory.GetDirectories(output));
+            Assert.EndsWith("_BomEasySettings", package);
+            Assert.True(File.Exists(Path.Combine(package, "install.bat")));
+            Assert.True(File.Exists(Path.Combine(package, "bin", "agent.dll")));
+            Assert.True(File.Exists(Path.Combine(package, "BOM8", "BOM8.msi")));
+            Assert.Equal("value-1", File.ReadAllText(Path.Combine(package, "Environment", "SettingFilePlugin.txt")));
+        }
+    }
+}
