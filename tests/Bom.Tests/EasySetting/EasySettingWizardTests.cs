@@ -28,8 +28,7 @@ namespace Bom.Tests.EasySetting
             }
         }
 
-        [Fact]
-        public void ANewPackageWithTheFunctionExportsItsFiles()
+        private static string Export(string value, out string log)
         {
             string root = TestEnvironment.NewFolder("easysetting");
             string files = Path.Combine(root, "InstallerFiles");
@@ -43,17 +42,54 @@ namespace Bom.Tests.EasySetting
             Directory.CreateDirectory(output);
             TestEnvironment.SetMachineValue(@"SOFTWARE\SAY Technologies\BOMW8\EasySettingWizard", "InstallerFilesDir", files);
 
-            string log = RunDriver("export", installer, output, "value-1");
+            log = RunDriver("export", installer, output, value);
+            return Assert.Single(Directory.GetDirectories(output));
+        }
+
+        [Fact]
+        public void ANewPackageWithTheFunctionExportsItsFiles()
+        {
+            string package = Export("value-1", out string log);
 
             // The stand-in function's page joins the pages when it is ticked.
             Assert.Contains("pages: 1,2,10,100,101,102", log);
             Assert.Contains("complete: 設定パッケージを作成しました。", log);
-            string package = Assert.Single(Directory.GetDirectories(output));
             Assert.EndsWith("_BomEasySettings", package);
             Assert.True(File.Exists(Path.Combine(package, "install.bat")));
             Assert.True(File.Exists(Path.Combine(package, "bin", "agent.dll")));
             Assert.True(File.Exists(Path.Combine(package, "BOM8", "BOM8.msi")));
             Assert.Equal("value-1", File.ReadAllText(Path.Combine(package, "Environment", "SettingFilePlugin.txt")));
+        }
+
+        [Fact]
+        public void AnExportedPackageReopensWithItsFunctionAndValueAndCancelAsksFirst()
+        {
+            string package = Export("value-2", out _);
+
+            string log = RunDriver("reopen", package);
+
+            Assert.Contains("ticked: True", log);
+            Assert.Contains("value: value-2", log);
+            Assert.Contains("asked: ", log);
+            Assert.Contains("closed: Cancel", log);
+        }
+
+        [Fact]
+        public void ThePagesRefuseToGoOnWithoutAFunctionOrAnInstaller()
+        {
+            string log = RunDriver("rules");
+
+            Assert.Contains("without a function: 機能の選択", log);
+            Assert.Contains("without an installer: 出力先", log);
+            Assert.Contains("back: サンプル設定", log);
+        }
+
+        [Fact]
+        public void TheSystemMenuShowsTheVersion()
+        {
+            string log = RunDriver("about");
+
+            Assert.Matches(@"about: AboutBox .*\d+\.\d+", log);
         }
     }
 }
