@@ -175,8 +175,7 @@ namespace ReportETLConfigure
 
         public bool TrySetTransformation(Transformation trs)
         {
-            Replace(trs.Serialize());
-            return true;
+            return TrySetTransformation(ref trs);
         }
 
         public bool TrySetTransformation(ref Transformation trs)
