@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.Linq;
+using System.Reflection;
 using ReportETLConfigure.ETL;
 using ReportETLConfigure.Log;
 
@@ -97,14 +98,24 @@ namespace ReportETLConfigure.DB
                         continue;
                     }
 
-                    found.MonId = monitor.WatchSetupId;
-                    var summary = new SummaryDATA(termId, sDate, item.Name, found.DataAddInfo)
+                    // Event-log, all-process and Linux text-log values are message texts: their tag
+                    // keeps MonId 0, so they are loaded as raw records, as Bom6Report resumes them.
+                    if (!(found is EventLog || found is AllProc || found is LinuxTextLog))
+                    {
+                        found.MonId = monitor.WatchSetupId;
+                    }
+
+                    // AddInfo is set after InstanceId and MonitorId, so that it creates the record
+                    // store even for a monitor with no values in the term. DataType is the item
+                    // class's ItemType, which Bom6Report reads back to resume the item's kind.
+                    var summary = new SummaryDATA(termId, sDate, item.Name)
                     {
                         InstanceId = instance.InstanceId,
                         MonitorId = monitor.WatchSetupId,
+                        AddInfo = found.DataAddInfo,
                         Tag = found,
                         NewestDate = sDate,
-                        DataType = monitor.MonitorType,
+                        DataType = (string)found.GetType().GetProperty("ItemType", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).GetValue(null),
                     };
                     if (!sdts.ContainsKey(instance.InstanceId))
                     {

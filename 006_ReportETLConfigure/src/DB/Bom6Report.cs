@@ -2379,8 +2379,8 @@ namespace ReportETLConfigure.DB
         }
 
         /// <summary>
-        /// Returns true when the query ran; updtTarget gets the newest archive time only when more
-        /// than one exists.
+        /// Returns true when the query ran; updtTarget gets the newest archive time whenever one
+        /// exists.
         /// </summary>
         private bool isInventoryUpdate(string name, int insId, ref DateTime updtTarget)
         {
@@ -2411,10 +2411,10 @@ namespace ReportETLConfigure.DB
                     {
                         while (dr.Read())
                         {
-                            // A previous snapshot is marked for replacement only when the table
-                            // already holds more than one distinct archive_time for this instance;
-                            // with one or none, updtTarget stays unchanged.
-                            if (((int)dr["archive_times"]) > 1)
+                            // The newest stored snapshot is marked for replacement whenever the
+                            // table holds an archive_time for this instance; with none, updtTarget
+                            // stays unchanged.
+                            if (((int)dr["archive_times"]) > 0)
                             {
                                 updtTarget = (DateTime)dr["max_time"];
                             }

@@ -12,8 +12,6 @@ namespace ReportETLConfigure.DB
     public class SummaryDATA
     {
         private ReportDATA fullRecords;
-        // The addInfo given at construction, for the record store that the first Add creates.
-        private readonly string initialAddInfo;
 
         private static readonly int summaryTableNameLen = 128;
 
@@ -281,7 +279,6 @@ namespace ReportETLConfigure.DB
         {
             TermId = termId;
             TableName = "t_" + tName + "_" + sdt.ToString("yyyyMM");
-            initialAddInfo = addInfo;
             // int.MinValue marks a monitor that is not assigned yet.
             MonitorId = int.MinValue;
         }
@@ -312,7 +309,7 @@ namespace ReportETLConfigure.DB
             }
             if (fullRecords == null)
             {
-                fullRecords = new ReportDATA(InstanceId,MonitorId,initialAddInfo);
+                fullRecords = new ReportDATA(InstanceId,MonitorId,AddInfo);
             }
             this.fullRecords.Add(insId, recTime, val);
             return b;
