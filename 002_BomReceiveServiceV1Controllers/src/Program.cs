@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Identity;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -46,7 +47,9 @@ namespace BomReceiveService
                 });
             builder.Services.AddAuthorization(options => options.AddPolicy("Admin", policy => policy.RequireRole(Roles.Admin)));
             builder.Services.AddScoped<JWTTokenFactory>();
-            builder.Services.AddControllers();
+            // The controllers answer invalid input themselves, with ErrorDetails; [ApiController]'s
+            // automatic 400 would answer first.
+            builder.Services.AddControllers().ConfigureApiBehaviorOptions(options => options.SuppressModelStateInvalidFilter = true);
             builder.Services.AddApiVersioning(options => options.DefaultApiVersion = new ApiVersion(1, 0)).AddMvc();
             builder.Services.AddSwaggerGen(options => options.EnableAnnotations());
 

@@ -31,28 +31,37 @@ namespace BomRouteSelector
             }
 
             int result;
-            switch (args.Length > 0 ? args[0] : string.Empty)
+            try
             {
-                case "notification":
-                    result = Send(Option("mailsetting"));
-                    if (result != 0 && !Options.ContainsKey("noerrorfolder") && Options.ContainsKey("errorfolder"))
-                    {
-                        string retry = Path.Combine(Option("errorfolder"), Option("filetitle") + Option("appendretryfiletitle") + ".yml");
-                        File.Copy(Option("mailsetting"), retry, true);
-                        Write("retry file: " + retry);
-                    }
+                switch (args.Length > 0 ? args[0] : string.Empty)
+                {
+                    case "notification":
+                        result = Send(Option("mailsetting"));
+                        if (result != 0 && !Options.ContainsKey("noerrorfolder") && Options.ContainsKey("errorfolder"))
+                        {
+                            string retry = Path.Combine(Option("errorfolder"), Option("filetitle") + Option("appendretryfiletitle") + ".yml");
+                            File.Copy(Option("mailsetting"), retry, true);
+                            Write("retry file: " + retry);
+                        }
 
-                    break;
-                case "archive":
-                    result = Archive();
-                    break;
-                case "retry":
-                    result = Retry();
-                    break;
-                default:
-                    Write("unknown command: " + string.Join(" ", args));
-                    result = 1;
-                    break;
+                        break;
+                    case "archive":
+                        result = Archive();
+                        break;
+                    case "retry":
+                        result = Retry();
+                        break;
+                    default:
+                        Write("unknown command: " + string.Join(" ", args));
+                        result = 1;
+                        break;
+                }
+            }
+            catch (ArgumentException e)
+            {
+                // No --folder (a retry the kicker started without -folder) or an invalid --filesearchregex.
+                Write(args[0] + ": " + e.Message);
+                result = 1;
             }
 
             if (Options.ContainsKey("logfile"))

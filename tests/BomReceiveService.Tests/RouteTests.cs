@@ -34,10 +34,12 @@ namespace BomReceiveService.Tests
 
             var ok = await client.PostAsJsonAsync("api/v1/auth/login", new { userName = "admin", password = ServiceFixture.AdminPassword });
             var wrong = await client.PostAsJsonAsync("api/v1/auth/login", new { userName = "admin", password = "Wrong-123" });
+            var empty = await client.PostAsJsonAsync("api/v1/auth/login", new { userName = "admin", password = "" });
 
             Assert.Equal(HttpStatusCode.OK, ok.StatusCode);
             Assert.False(string.IsNullOrEmpty((await ok.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("token").GetString()));
             Assert.Equal(HttpStatusCode.BadRequest, wrong.StatusCode);
+            Assert.Equal("{\"statusCode\":400,\"message\":\"The Password field is required.\"}", await empty.Content.ReadAsStringAsync());
         }
 
         [Fact]
@@ -47,6 +49,8 @@ namespace BomReceiveService.Tests
 
             var added = await admin.PostAsJsonAsync("api/v1/accounts", new { userName = "operator", password = "Operator-1" });
             Assert.Equal(HttpStatusCode.Created, added.StatusCode);
+            var nameless = await admin.PostAsJsonAsync("api/v1/accounts", new { userName = "", password = "Bar-op-123" });
+            Assert.Equal("{\"statusCode\":400,\"message\":\"The UserName field is required.\"}", await nameless.Content.ReadAsStringAsync());
             string id = (await added.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("id").GetString();
 
             var users = await admin.GetFromJsonAsync<JsonElement>("api/v1/accounts");
