@@ -36,9 +36,12 @@ namespace Bom.Tests.ReportETL
             }
         }
 
+        /// <summary>The shipped sample, keeping every term from January 2026 (the test data) to this month.</summary>
         public static string SampleConfiguration()
         {
-            return File.ReadAllText(System.IO.Path.Combine(TestEnvironment.RepoRoot, "006_ReportETLConfigure", "ReportETLConfigure.xml"));
+            int terms = (System.DateTime.Today.Year - 2026) * 12 + System.DateTime.Today.Month;
+            return File.ReadAllText(System.IO.Path.Combine(TestEnvironment.RepoRoot, "006_ReportETLConfigure", "ReportETLConfigure.xml"))
+                .Replace("<SaveUnit>12</SaveUnit>", "<SaveUnit>" + terms + "</SaveUnit>");
         }
 
         public static int RunReportETL(params string[] args)
