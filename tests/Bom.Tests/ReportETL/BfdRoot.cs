@@ -39,7 +39,8 @@ namespace Bom.Tests.ReportETL
         /// <summary>The shipped sample, keeping every term from January 2026 (the test data) to this month.</summary>
         public static string SampleConfiguration()
         {
-            int terms = (System.DateTime.Today.Year - 2026) * 12 + System.DateTime.Today.Month;
+            System.DateTime today = System.DateTime.Today;
+            int terms = (today.Year - 2026) * 12 + today.Month;
             return File.ReadAllText(System.IO.Path.Combine(TestEnvironment.RepoRoot, "006_ReportETLConfigure", "ReportETLConfigure.xml"))
                 .Replace("<SaveUnit>12</SaveUnit>", "<SaveUnit>" + terms + "</SaveUnit>");
         }
