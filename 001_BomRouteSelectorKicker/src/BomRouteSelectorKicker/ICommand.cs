@@ -9,7 +9,9 @@ namespace BomRouteSelectorKicker
     {
         Success = 0,
 
-        ErrorPathNotFound = 3
+        ErrorPathNotFound = 3,
+
+        ErrorInvalidParameter = 87
     }
 }
 

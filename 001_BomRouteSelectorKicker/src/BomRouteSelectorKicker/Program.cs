@@ -34,7 +34,7 @@ namespace BomRouteSelectorKicker
                 {
                     Console.WriteLine(arg);
                 }
-                return 0;
+                return (int)ResultCode.ErrorInvalidParameter;
             }
 
             //実行用のオブジェクトを作成
@@ -56,7 +56,7 @@ namespace BomRouteSelectorKicker
                 {
                     Console.WriteLine(arg);
                 }
-                return 0;
+                return (int)ResultCode.ErrorInvalidParameter;
             }
 
             bool isConvertOnly = cmd.HasParam(Command.CmdConv);
@@ -65,14 +65,17 @@ namespace BomRouteSelectorKicker
             Command ec = Command.CreateConverter(cmd);
 
             ec.Warm();
-            ec.Check();
-            ec.Run();
+            if (!ec.Check())
+            {
+                return (int)ResultCode.ErrorInvalidParameter;
+            }
+            ret = ec.Run();
 
 
             //変換後のファイルとメール送信対象のファイルがちがうファイル
             if (isConvertOnly)
             {
-                return 0;
+                return ret;
             }
 
             //送信対象ファイルのためCreateを使用する
@@ -83,7 +86,7 @@ namespace BomRouteSelectorKicker
                 exec.Warm();
                 if (exec.Check() == false)
                 {
-                    return ret;
+                    return (int)ResultCode.ErrorPathNotFound;
                 }
 
                 if (exec.HasForceSMTP)

@@ -2,6 +2,7 @@ using System.IO;
 using System.Text;
 using BomRouteSelectorKicker.Arguments;
 using BomRouteSelectorKicker.Config;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Bom.Tests.Kicker
@@ -35,6 +36,22 @@ namespace Bom.Tests.Kicker
                 Assert.False(setting.HasParam("t:"));
                 Assert.Equal("to@example.com", setting.GetValue("t"));
             }
+        }
+
+        [Fact]
+        public void AnIeProxyListByProtocolGivesTheHttpsProxy()
+        {
+            using (RegistryKey key = Registry.Users.CreateSubKey(@"S-1-5-21-7\Software\Microsoft\Windows\CurrentVersion\Internet Settings"))
+            {
+                key.SetValue("ProxyServer", "http=proxy1:8080;https=proxy2:8443");
+            }
+
+            string ini = Path.Combine(TestEnvironment.NewFolder("settings"), "https.ini");
+            File.WriteAllText(ini, "[BOM]\r\nSendType=HTTPS\r\nSendTo=localhost\r\nProxyIEConfig=true\r\nProxyIEConfigUserSID=S-1-5-21-7\r\n");
+            var https = new BomIMailHttps();
+            https.ReadFile(ini);
+
+            Assert.Equal(new[] { "--proxy proxy2:8443\r\n" }, new CURLProxy(https).Build("localhost"));
         }
 
         [Fact]

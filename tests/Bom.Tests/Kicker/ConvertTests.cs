@@ -27,6 +27,18 @@ namespace Bom.Tests.Kicker
         }
 
         [Fact]
+        public void OptionsThatDoNotConvertWriteNothing()
+        {
+            string work = KickerInstall.WorkDir;
+            string[] before = Directory.Exists(work) ? Directory.GetFiles(work, "*_MailSetting.yml") : new string[0];
+
+            var (code, _) = TestEnvironment.Run(Program.Main, "-Convert", "-h1:2525", "-f:from@example.com", "-t:to@example.com", "-s:port without host");
+
+            Assert.Equal((int)ResultCode.ErrorInvalidParameter, code);
+            Assert.Equal(before, Directory.GetFiles(work, "*_MailSetting.yml"));
+        }
+
+        [Fact]
         public void EmptyToAddressPrintsTheResourceMessage()
         {
             _ = KickerInstall.Root;

@@ -13,10 +13,11 @@ namespace Bom.Tests.Kicker
     {
         public SendFixture()
         {
-            var settings = (ApplicationSettingsBase)typeof(Program).Assembly
-                .GetType("BomRouteSelectorKicker.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["CurlHttpsAuthorizationParameter"] = "-H \"Authorization: Bearer " + Service.Token + "\"";
+            Settings["CurlHttpsAuthorizationParameter"] = "-H \"Authorization: Bearer " + Service.Token + "\"";
         }
+
+        public static ApplicationSettingsBase Settings => (ApplicationSettingsBase)typeof(Program).Assembly
+            .GetType("BomRouteSelectorKicker.Properties.Settings").GetProperty("Default").GetValue(null);
 
         public ReceiveService Service { get; } = new ReceiveService();
 
@@ -91,6 +92,38 @@ namespace Bom.Tests.Kicker
         }
 
         [Fact]
+        public void ARetryTitleWithASpaceNamesTheRetryFile()
+        {
+            SendFixture.Settings["InvalidPathCharConv"] = " ";
+            try
+            {
+                Assert.NotEqual(0, Send("HTTPS", "spaced", httpsPort: 1, subject: "disk/full"));
+            }
+            finally
+            {
+                SendFixture.Settings["InvalidPathCharConv"] = "_";
+            }
+
+            Assert.EndsWith("disk full.yml", Assert.Single(Directory.GetFiles(ErrorFolder)));
+        }
+
+        [Fact]
+        public void ARouterThatCannotStartFailsTheSend()
+        {
+            string router = TestEnvironment.NewFolder("router");
+            File.WriteAllText(Path.Combine(router, "BomRouteSelector.exe"), "not a program");
+            SendFixture.Settings["SelectorPath"] = router;
+            try
+            {
+                Assert.Equal((int)ResultCode.ErrorPathNotFound, Send("SMTP", "never started"));
+            }
+            finally
+            {
+                SendFixture.Settings["SelectorPath"] = string.Empty;
+            }
+        }
+
+        [Fact]
         public void ArchiveSendsAndDeletesTheMatchingFiles()
         {
             string archive = Path.Combine(_folder, "archive");
@@ -107,11 +140,11 @@ namespace Bom.Tests.Kicker
             Assert.Equal("archived", File.ReadAllText(Path.Combine(_fixture.Service.SavePath, name)));
         }
 
-        private int Send(string sendType, string body, int? smtpPort = null, int? httpsPort = null)
+        private int Send(string sendType, string body, int? smtpPort = null, int? httpsPort = null, string subject = "alert")
         {
             var (code, _) = TestEnvironment.Run(Program.Main,
                 "-ini:" + Ini(sendType, httpsPort ?? _fixture.Service.Port), "-eout:" + ErrorFolder,
-                "-h:127.0.0.1", "-h1:" + (smtpPort ?? _fixture.Sink.Port), "-f:from@example.com", "-t:to@example.com", "-s:alert", "-m:" + body, "-httpsparameter:-k");
+                "-h:127.0.0.1", "-h1:" + (smtpPort ?? _fixture.Sink.Port), "-f:from@example.com", "-t:to@example.com", "-s:" + subject, "-m:" + body, "-httpsparameter:-k");
             return code;
         }
 

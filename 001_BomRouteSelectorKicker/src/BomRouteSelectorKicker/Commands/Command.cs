@@ -217,16 +217,16 @@ namespace BomRouteSelectorKicker.Commands
                 return false;
             }
 
-            // Quotes and then backslashes are trimmed from both ends. For example "\"C:\\tmp\\\""
-            // becomes "C:\\tmp". A leading "\\" on a UNC path is stripped as well.
-            this.Cmd.TempWorkDir = this.Cmd.TempWorkDir.TrimStart(new char[] { '"' }).TrimEnd(new char[] { '"' }).TrimStart(new char[] { '\\' }).TrimEnd(new char[] { '\\' });
+            // Quotes are trimmed from both ends and backslashes from the end. For example
+            // "\"C:\\tmp\\\"" becomes "C:\\tmp"; the leading "\\" of a UNC path stays.
+            this.Cmd.TempWorkDir = this.Cmd.TempWorkDir.TrimStart(new char[] { '"' }).TrimEnd(new char[] { '"' }).TrimEnd(new char[] { '\\' });
 
             if (!Directory.Exists(this.Cmd.TempWorkDir))
             {
                 return false;
             }
 
-            this.Cmd.FolderPath = this.Cmd.FolderPath.TrimStart(new char[] { '"' }).TrimEnd(new char[] { '"' }).TrimStart(new char[] { '\\' }).TrimEnd(new char[] { '\\' });
+            this.Cmd.FolderPath = this.Cmd.FolderPath.TrimStart(new char[] { '"' }).TrimEnd(new char[] { '"' }).TrimEnd(new char[] { '\\' });
 
             if (!string.IsNullOrEmpty(this.Cmd.FolderPath) && !Directory.Exists(this.Cmd.FolderPath))
             {
@@ -322,9 +322,10 @@ namespace BomRouteSelectorKicker.Commands
                 ex is System.IO.FileNotFoundException ||
                 ex is System.ComponentModel.Win32Exception)
             {
-                // A start failure keeps returnCode at Success. The message recorded here is then
-                // overwritten by the log or output handling below.
+                // A child that could not be started is reported like a missing one.
                 this.LastErrorMessage = ex.Message;
+                Console.WriteLine(this.LastErrorMessage);
+                return (int)ResultCode.ErrorPathNotFound;
             }
 
             // コンソールをいったんリダイレクトするとログファイルの実体が標準出力と同じ文字コードになっているので再度読み込む

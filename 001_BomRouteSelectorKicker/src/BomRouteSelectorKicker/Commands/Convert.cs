@@ -308,9 +308,9 @@ namespace BomRouteSelectorKicker.Commands
             {
                 Cmd.ErrorOutDirectoryPath = ErrOutPath;
             }
-            // Strips surrounding quotes and backslashes, so "\\server\share\" becomes
-            // "server\share" and a leading "\" root is lost.
-            Cmd.ErrorOutDirectoryPath = Cmd.ErrorOutDirectoryPath.TrimStart('"').TrimEnd('"').TrimStart('\\').TrimEnd('\\');
+            // Strips surrounding quotes and trailing backslashes, so "\\server\share\" becomes
+            // "\\server\share".
+            Cmd.ErrorOutDirectoryPath = Cmd.ErrorOutDirectoryPath.TrimStart('"').TrimEnd('"').TrimEnd('\\');
             if (!Directory.Exists(Cmd.ErrorOutDirectoryPath))
             {
                 try { Directory.CreateDirectory(Cmd.ErrorOutDirectoryPath); }

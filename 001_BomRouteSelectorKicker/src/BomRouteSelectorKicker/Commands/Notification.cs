@@ -17,13 +17,13 @@ namespace BomRouteSelectorKicker.Commands
         public override string CommandName => CmdNotify;
 
         /// <summary>
-        /// The settings file, the mail module and the error folder must all already exist, or
-        /// sending is refused before it starts.
+        /// The settings file, the HTTPS ini or else the mail module, and the error folder must all
+        /// already exist, or sending is refused before it starts.
         /// </summary>
         public override bool Check()
         {
             if (!File.Exists(Cmd.MailSettingPath)) { return false; }
-            if (!File.Exists(Cmd.ApplicationPath)) { return false; }
+            if (!File.Exists(Cmd.HttpsIniPath) && !File.Exists(Cmd.ApplicationPath)) { return false; }
             if (!Directory.Exists(Cmd.ErrorOutDirectoryPath)) { return false; }
 
             return base.Check();
@@ -51,7 +51,7 @@ namespace BomRouteSelectorKicker.Commands
             }
             else
             {
-                SubmoduleParameters.Add("--appendretryfiletitle " + Cmd.RetrySubject);
+                SubmoduleParameters.Add("--appendretryfiletitle \"" + Cmd.RetrySubject + "\"");
             }
             SubmoduleParameters.Add("--filetitle " + Cmd.FilePrefix);
             if (!Cmd.IsMakeErrorFolder)

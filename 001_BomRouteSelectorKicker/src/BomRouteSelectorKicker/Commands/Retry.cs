@@ -34,9 +34,9 @@ namespace BomRouteSelectorKicker.Commands
             }
             SubmoduleParameters.Add("--parameterfileparam " + Cmd.MailSettingParamKey);
             
-            // Strips quotes and backslashes the same way as the error folder in Convert; an empty
-            // folder means --folder is not passed at all.
-            Cmd.FolderPath = Cmd.FolderPath.TrimStart('"').TrimEnd('"').TrimStart('\\').TrimEnd('\\');
+            // Strips quotes and trailing backslashes the same way as the error folder in Convert; an
+            // empty folder means --folder is not passed at all.
+            Cmd.FolderPath = Cmd.FolderPath.TrimStart('"').TrimEnd('"').TrimEnd('\\');
             if ( !String.IsNullOrEmpty(Cmd.FolderPath) && !Directory.Exists(Cmd.FolderPath))
             {
                 try { Directory.CreateDirectory(Cmd.FolderPath); }

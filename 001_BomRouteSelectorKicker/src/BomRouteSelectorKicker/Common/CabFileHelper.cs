@@ -73,8 +73,8 @@ namespace BomRouteSelectorKicker.Common
                 ".Set Compress=OFF\r\n" +
                 ".Set CompressionType=MSZIP\r\n" +
                 ".Set UniqueFiles=OFF\r\n" +
-                ".Set CabinetNameTemplate=" + cabName + "\r\n" +
-                ".Set DiskDirectoryTemplate=" + destDir + "\r\n" +
+                ".Set CabinetNameTemplate=\"" + cabName + "\"\r\n" +
+                ".Set DiskDirectoryTemplate=\"" + destDir + "\"\r\n" +
                 ".Set RptFileName=NUL\r\n" +
                 ".Set InfFileName=NUL\r\n" +
                 "\r\n";

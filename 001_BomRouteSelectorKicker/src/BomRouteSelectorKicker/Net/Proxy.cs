@@ -127,7 +127,26 @@ namespace BomRouteSelectorKicker.Net
                 return null;
             }
 
-            return new WebProxy(proxyStr);
+            // A list of proxies by protocol ("http=host:port;https=host:port") gives the one for
+            // https, which the sends use.
+            foreach (string entry in proxyStr.Split(';'))
+            {
+                if (entry.StartsWith("https=", StringComparison.OrdinalIgnoreCase))
+                {
+                    proxyStr = entry.Substring("https=".Length);
+                }
+            }
+
+            try
+            {
+                return new WebProxy(proxyStr);
+            }
+            catch (UriFormatException e)
+            {
+                Console.WriteLine("プロキシ取得(IEレジストリ)に失敗しました。(" + e.Message + ")");
+            }
+
+            return null;
         }
 
         public static IWebProxy WPADProxy(string destUrl)
