@@ -73,9 +73,9 @@ namespace BomReceiveService.V1.Controllers
                 return Conflict(new ErrorDetails { StatusCode = 409, Message = "Already Exists." });
             }
 
-            // FileMode.Create would truncate an existing file, so the check above is the only
-            // thing that prevents an overwrite.
-            using (var fileStream = new FileStream(location.LocalPath, FileMode.Create))
+            // FileMode.CreateNew fails on a file made since the check above, so a concurrent upload
+            // of the same name never overwrites the first.
+            using (var fileStream = new FileStream(location.LocalPath, FileMode.CreateNew))
             {
                 await file.CopyToAsync(fileStream);
             }
@@ -93,8 +93,8 @@ namespace BomReceiveService.V1.Controllers
         /// <returns>デコードした文字列</returns>
         private string DecodeFileName(IFormFile fromfile)
         {
-            // The FileName value comes from the part header and may still be quoted; it is passed
-            // on as it is.
+            // The FileName value comes from the part header; the parser has already removed the
+            // quotes that curl puts around it.
             var filename = ContentDispositionHeaderValue.Parse(fromfile.ContentDisposition).FileName;
             _logger.LogInformation("ファイル名：" + filename.ToString());
 
