@@ -600,8 +600,9 @@ namespace BomEasySettingWizard
                     foreach (PluginSetting setting in group.PluginList)
                     {
                         // Pages are matched by group name plus page Title, so titles must be
-                        // unique within a group for the toggle to hit the intended page.
-                        if (setting.Page.Title == args.function)
+                        // unique within a group for the toggle to hit the intended page. A
+                        // plug-in that failed to load has no page and is passed over.
+                        if (setting.Page != null && setting.Page.Title == args.function)
                         {
                             if (args.Checked)
                             {

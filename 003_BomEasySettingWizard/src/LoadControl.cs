@@ -215,6 +215,7 @@ namespace BomEasySettingWizard
                 //選択されたディレクトリ名を表示
                 this.textPath.Text = folder.SelectedPath;
             }
+            folder.Dispose();
         }
 
         /// <summary>

@@ -129,6 +129,11 @@ namespace BomEasySettingWizard
                 int defalutFuncCnt = 0;
                 foreach (PluginSetting p in g.PluginList)
                 {
+                    // A plug-in that failed to load has no page, so it offers no function.
+                    if (p.Page == null)
+                    {
+                        continue;
+                    }
                     TreeNode child = new TreeNode(p.Page.Title);
                     // Tag carries p.Idx; SetCheck finds nodes by this value.
                     child.Tag = p.Idx;

@@ -11,9 +11,13 @@ namespace Bom.Tests.EasySetting
     /// </summary>
     public class EasySettingWizardTests
     {
-        private static string RunDriver(params string[] args)
+        private static string Bin => Path.Combine(TestEnvironment.RepoRoot, "tests", "EasySettingDriver", "bin", "Debug", "net48");
+
+        private static string RunDriver(params string[] args) => RunDriverIn(Bin, args);
+
+        private static string RunDriverIn(string bin, params string[] args)
         {
-            string exe = Path.Combine(TestEnvironment.RepoRoot, "tests", "EasySettingDriver", "bin", "Debug", "net48", "EasySettingDriver.exe");
+            string exe = Path.Combine(bin, "EasySettingDriver.exe");
             var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
             {
                 UseShellExecute = false,
@@ -22,9 +26,14 @@ namespace Bom.Tests.EasySetting
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
             using (Process driver = Process.Start(info))
             {
-                string output = driver.StandardOutput.ReadToEnd();
-                driver.WaitForExit();
-                return output;
+                var output = driver.StandardOutput.ReadToEndAsync();
+                // A dialog that nobody answers would keep the wizard open for ever.
+                if (!driver.WaitForExit(120000))
+                {
+                    driver.Kill();
+                }
+
+                return output.Result;
             }
         }
 
@@ -81,6 +90,24 @@ namespace Bom.Tests.EasySetting
 
             Assert.Contains("without a function: 機能の選択", log);
             Assert.Contains("without an installer: 出力先", log);
+            Assert.Contains("back: サンプル設定", log);
+        }
+
+        [Fact]
+        public void AFunctionWhosePlugInIsMissingIsPassedOver()
+        {
+            string bin = TestEnvironment.NewFolder("driver");
+            foreach (string file in Directory.GetFiles(Bin))
+            {
+                File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
+            }
+
+            string settings = Path.Combine(bin, "WizardPageSettings.xml");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace("<Default>false</Default></PluginSetting>",
+                "<Default>false</Default></PluginSetting><PluginSetting><Idx>11</Idx><ModuleName>Missing.dll</ModuleName><NameSpaceClass>Missing.Page</NameSpaceClass><Default>false</Default></PluginSetting>"));
+            string log = RunDriverIn(bin, "rules");
+
+            Assert.Contains("without a function: 機能の選択", log);
             Assert.Contains("back: サンプル設定", log);
         }
 
