@@ -63,6 +63,10 @@ namespace ReportETL
                 trs = new Transformation(pe);
                 et.SetParam(trs);
             }
+            else
+            {
+                trs = new Transformation();
+            }
             pe = xe.Element(BomETLConfigure.PLoading);
             if (null == pe)
             {
@@ -141,9 +145,14 @@ namespace ReportETL
             }
             Logger.Instance.Trace(termList.Count.ToString());
 
+            // With no term there is nothing to load.
+            if (termList.Count == 0)
+            {
+                close(ref ra, ref aa);
+                return 0;
+            }
             // Min and Max are taken before terms starting after RequestTime are removed, so
-            // maxDate still reaches the end of the latest listed term. An empty term list makes
-            // Min throw, and Main turns that into -4.
+            // maxDate still reaches the end of the latest listed term.
             var minDate = termList.Min(r => r.StartDate);
             var maxDate = termList.Max(r => r.EndDate);
             // Terms starting after the request time are skipped; terms already in progress are

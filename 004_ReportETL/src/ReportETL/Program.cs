@@ -155,7 +155,14 @@ namespace ReportETL
                         Logger.Instance.Trace(e.Message);
                     }
                 }
-                File.Move(logFileName, errrLogName);
+                try
+                {
+                    File.Move(logFileName, errrLogName);
+                }
+                catch (Exception e)
+                {
+                    Logger.Instance.Trace(e.Message);
+                }
                 return;
             }
 
