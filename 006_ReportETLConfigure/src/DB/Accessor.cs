@@ -334,7 +334,7 @@ namespace ReportETLConfigure.DB
                 Logger.Instance.Exception($"Exception Occured...");
             }
             finally
-            {   this.st.Dispose();
+            {   this.st?.Dispose();
                 this.st = null;
             }
         }

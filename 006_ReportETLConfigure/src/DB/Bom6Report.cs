@@ -178,8 +178,8 @@ namespace ReportETLConfigure.DB
                 // will initialise.
                 if (cnt != 0)
                 {
-                    // Stored settings exist but could not be rebuilt into Extraction and Loading
-                    // objects, so the comparison is abandoned.
+                    // Stored settings could not be read, or not be rebuilt into Extraction and
+                    // Loading objects, so the comparison is abandoned.
                     if (current == null || currLoad == null)
                     {
                         Log.Logger.Instance.Error(this.LastErrorMsg);
@@ -337,7 +337,7 @@ namespace ReportETLConfigure.DB
 
         /// <summary>
         /// Rebuilds the Extraction and Loading objects from the stored XML; returns the number of
-        /// stored settings other than IS_RUNNING, 0 when there are none or on read failure.
+        /// stored settings other than IS_RUNNING, 0 when there are none, -1 on read failure.
         /// </summary>
         public override int GetEnviroment(out ReportETLConfigure.ETL.Extraction et, out ReportETLConfigure.ETL.Loading ld)
         {
@@ -352,7 +352,7 @@ namespace ReportETLConfigure.DB
                 Log.Logger.Instance.Error(this.LastErrorMsg);
                 et = null;
                 ld = null;
-                return 0;
+                return -1;
             }
             Log.Logger.Instance.Trace("Count:" + envs.Count.ToString());
             // IS_RUNNING is a lock, not a setting, so it is excluded from both the count and the
@@ -498,7 +498,7 @@ namespace ReportETLConfigure.DB
 
         /// <summary>
         /// Resets the whole database first, then stores the new settings; the reset failing aborts
-        /// with an exception before any setting is written.
+        /// with an exception before any setting is written, and so does a failed write.
         /// </summary>
         public override void EnviromentChange(ReportETLConfigure.ETL.Extraction et, ReportETLConfigure.ETL.Loading ld)
         {
@@ -555,7 +555,11 @@ namespace ReportETLConfigure.DB
                     envs.Add(key, running);
                 }
             }
-            setEnviroment(envs);
+            if (!setEnviroment(envs))
+            {
+                Log.Logger.Instance.Error(this.LastErrorMsg);
+                throw new Exception("EnviromentChange Fatal Failed");
+            }
             this.Env = et;
         }
         #endregion
@@ -1346,12 +1350,14 @@ namespace ReportETLConfigure.DB
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("SqlException Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
                 catch (Exception e)
                 {
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("Exception Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
             }
             return isSuccess;
@@ -1473,12 +1479,14 @@ namespace ReportETLConfigure.DB
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("SqlException Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
                 catch (Exception e)
                 {
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("Exception Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
             }
             return isSuccess;
@@ -1614,12 +1622,14 @@ namespace ReportETLConfigure.DB
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("SqlException Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
                 catch (Exception e)
                 {
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("Exception Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
             }
             return isSuccess;
@@ -1685,12 +1695,14 @@ namespace ReportETLConfigure.DB
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("SqlException Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
                 catch (Exception e)
                 {
                     this.LastErrorMsg = e.Message;
                     Log.Logger.Instance.Exception("Exception Occured...");
                     Log.Logger.Instance.Error(command.CommandText);
+                    isSuccess = false;
                 }
             }
             return isSuccess;

@@ -240,8 +240,9 @@ namespace ReportETLConfigure.DB
                         }
                         else
                         {
-                            // Keeps the earlier time, so the oldest occurrence of the min wins.
-                            mindt = _minDt > data.RecTime ? data.RecTime : _minDt;
+                            // Keeps the earlier time, so the oldest occurrence of the min wins,
+                            // unless the records bring a lower min than the carried-over one.
+                            mindt = (_minDt > data.RecTime || Min < _min) ? data.RecTime : _minDt;
                         }
                     }
                 }
@@ -522,7 +523,7 @@ namespace ReportETLConfigure.DB
             // Uses a fresh store, so the slot average covers only the records in this window.
             ReportDATA tmpData = new ReportDATA(this.InstanceId,MonitorId,AddInfo);
             //追加情報を一時保持用インスタンスに追加
-            string vals = this._records.First().AddInfo;
+            string vals = this._records.FirstOrDefault()?.AddInfo;
 
             // The window is half-open [sd, sd+intMinutes), so a record on a boundary goes to the
             // later slot.

@@ -309,7 +309,7 @@ namespace ReportETLConfigure.DB
             }
             if (fullRecords == null)
             {
-                fullRecords = new ReportDATA(InstanceId,MonitorId,AddInfo);
+                fullRecords = new ReportDATA(InstanceId,MonitorId,string.Empty);
             }
             this.fullRecords.Add(insId, recTime, val);
             return b;

@@ -489,12 +489,12 @@ namespace ReportETLConfigure.ETL {
         }
 
         /// <summary>
-        /// Only pId, sName, cpu, mem and data reach the result, and they go into DataAddInfo. Kind,
-        /// SetupId and AddInfo keep the constructor values.
+        /// pName, pId, sName, cpu, mem and data go into DataAddInfo. Kind, SetupId and AddInfo
+        /// keep the constructor values.
         /// </summary>
         public static AllProc Parse(string pName, string pId, string sName, string cpu, string mem, string data, long wsid = 0) {
             return new AllProc() {
-                DataAddInfo = AllProc.formatDataAddInfo(pId, sName, cpu, mem, data)
+                DataAddInfo = AllProc.formatDataAddInfo(pName, pId, sName, cpu, mem, data)
             };
         }
 
@@ -534,8 +534,7 @@ namespace ReportETLConfigure.ETL {
         }
 
         /// <summary>
-        /// SetupId is not assigned in this overload, so it stays 0 from the constructor. The given
-        /// kind replaces "AllProcMon".
+        /// The given kind replaces "AllProcMon".
         /// </summary>
         public static AllProc Parse(long setId, string kind, string oName, string vName, string wScale, string wSymbol,
                                         int gEnable = 0, int gId = 0, string gName = "", int mEnable = 0, int mId = 0, string mName = "",
@@ -543,6 +542,7 @@ namespace ReportETLConfigure.ETL {
                                         ) {
             return new AllProc() {
                 Kind = kind,
+                SetupId = setId,
                 ObjectName = oName,
                 ValueName = vName,
                 Scale = wScale,
@@ -577,12 +577,13 @@ namespace ReportETLConfigure.ETL {
         }
 
         /// <summary>
-        /// The pairs come out in this order, space-separated: IDENTIFIER, PID, Service, CPU,
-        /// MEMORY, IO. A null argument is written as an empty value by String.Format.
+        /// The pairs come out in this order, space-separated: IDENTIFIER, ProcessName, PID,
+        /// Service, CPU, MEMORY, IO. A null argument is written as an empty value by String.Format.
         /// </summary>
-        private static string formatDataAddInfo(string pId, string sName, string cpu, string mem, string data) {
+        private static string formatDataAddInfo(string pName, string pId, string sName, string cpu, string mem, string data) {
             Dictionary<string, string> cols = new Dictionary<string, string>() {
                                                     {IDENTIFIER_KEY, IDENTIFIER_VALUE},
+                                                    {processName, pName},
                                                     {processId, pId},
                                                     {serviceName, sName},
                                                     {cpuUsedPercent, cpu},

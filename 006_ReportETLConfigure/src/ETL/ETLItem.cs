@@ -245,7 +245,8 @@ namespace ReportETLConfigure.ETL
             return conf;
         }
         /// <summary>
-        /// Any two ETLItem instances compare as equal, while GetHashCode depends on conf.
+        /// Two ETLItem instances are equal when their conf elements are; GetHashCode hashes the
+        /// same text.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -254,11 +255,11 @@ namespace ReportETLConfigure.ETL
             {
                 return false;
             }
-            return true;
+            return XNode.DeepEquals(conf, item.conf);
         }
         public override int GetHashCode()
         {
-            return conf.GetHashCode();
+            return conf.ToString().GetHashCode();
         }
         /// <summary>
         /// Every branch blanks some fields after parsing, and each type blanks a different set:

@@ -455,6 +455,7 @@ namespace ReportETLConfigure.ETL
             // Only base fields are read from the string; event-log specific values such as type,
             // source and ID are not taken from it.
             var evLog = new EventLog();
+            evLog.SetupId = setupId;
             var work = new ETLItem(evLog.conf);
             baseParseAddInfo(ref work, addInfo);
             evLog.Kind = work.Kind;

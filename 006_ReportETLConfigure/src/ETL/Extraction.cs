@@ -702,13 +702,11 @@ namespace ReportETLConfigure.ETL
         }
 
         /// <summary>
-        /// Hashes the source XML element, not the values Equals compares, so two objects that are
-        /// Equals-equal can still give different hash codes; they are unsafe as dictionary or set
-        /// keys.
+        /// Hashes the base date and the interval, which Equals compares, so equal objects hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return this.Conf.GetHashCode();
+            return this.BD.Date.GetHashCode() ^ this.Interval.Value.GetHashCode();
         }
 
 

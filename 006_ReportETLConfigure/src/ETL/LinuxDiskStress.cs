@@ -199,6 +199,7 @@ namespace ReportETLConfigure.ETL
         public static LinuxDiskStress Parse(long setupId, string addInfo)
         {
             LinuxDiskStress item = new LinuxDiskStress();
+            item.SetupId = setupId;
             // Base fields such as ObjectName must be parsed first, because the regex below splits
             // ObjectName.
             parseAddInfo(ref item, addInfo);
@@ -430,9 +431,9 @@ namespace ReportETLConfigure.ETL
             item.MonR_Value = baseItem.MonR_Value;
             item.MonR_Cond = baseItem.MonR_Cond;
             item.AddInfo = addInfo;
-            // DataAddInfo is rebuilt from base fields only, without the Drive, Counter or Diff
-            // pairs.
-            item.DataAddInfo = ETLItem.baseFormatDataAddInfo(item.Kind, item.ObjectName, item.ValueName, item.Scale, item.Symbol, item.MonY_Value, item.MonY_Cond, item.MonR_Value, item.MonR_Cond);
+            // DataAddInfo is rebuilt with the Category, Counter, Drive and Diff pairs, as the long
+            // Parse builds it.
+            item.DataAddInfo = formatDataAddInfo(item.Ctgr, item.Counter, item.Drive, item.Diff, item.Kind, item.ObjectName, item.ValueName, item.Scale, item.Symbol, item.MonY_Value, item.MonY_Cond, item.MonR_Value, item.MonR_Cond);
             return res;
 
         }

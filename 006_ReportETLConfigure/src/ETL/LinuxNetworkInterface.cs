@@ -185,6 +185,7 @@ namespace ReportETLConfigure.ETL
         public static LinuxNetworkInterface Parse(long setupId, string addInfo)
         {
             LinuxNetworkInterface item = new LinuxNetworkInterface();
+            item.SetupId = setupId;
             // The base fields, including ObjectName, must be filled from addInfo first, because
             // the regex below reads ObjectName.
             parseAddInfo(ref item, addInfo);
@@ -228,8 +229,6 @@ namespace ReportETLConfigure.ETL
         public static LinuxNetworkInterface Parse(long setId, string kind, string oName, string vName, string wScale, string wSymbol, string wOption, int gEnable = 0, int gId = 0, string gName = "", int mEnable = 0, int mId = 0, string mName = "", string mYValue = "0", string mYCond = "0", string mRValue = "0", string mRCond = "0")
         {
             LinuxNetworkInterface result = new LinuxNetworkInterface();
-            // SetupId is set only in this overload; Parse(setupId, addInfo) ignores its setupId
-            // argument.
             result.SetupId = setId;
             result.Kind = kind;
             result.ObjectName = oName;
@@ -447,9 +446,9 @@ namespace ReportETLConfigure.ETL
             item.MonR_Value = baseItem.MonR_Value;
             item.MonR_Cond = baseItem.MonR_Cond;
             item.AddInfo = addInfo;
-            // DataAddInfo is rebuilt only from base fields, so it has no Category, Counter or
-            // Instance pairs, unlike the one built by the long Parse.
-            item.DataAddInfo = ETLItem.baseFormatDataAddInfo(item.Kind, item.ObjectName, item.ValueName, item.Scale, item.Symbol, item.MonY_Value, item.MonY_Cond, item.MonR_Value, item.MonR_Cond);
+            // DataAddInfo is rebuilt with the Category, Counter and Instance pairs, as the long
+            // Parse builds it.
+            item.DataAddInfo = formatDataAddInfo(item.Ctgr, item.Counter, item.Instance, item.Kind, item.ObjectName, item.ValueName, item.Scale, item.Symbol, item.MonY_Value, item.MonY_Cond, item.MonR_Value, item.MonR_Cond);
             return res;
 
         }

@@ -456,9 +456,10 @@ namespace ReportETLConfigure.ETL
         public static LinuxTextLog Parse(long setupId, string addInfo)
         {
             var item = new LinuxTextLog();
+            item.SetupId = setupId;
 
             // baseItem shares item's conf, so the base parser fills item's XML directly. LogType,
-            // SRC, LogLevel and ID are not read from addInfo, and setupId is ignored.
+            // SRC, LogLevel and ID are not read from addInfo.
             var baseItem = new ETLItem(item.conf);
             ETLItem.baseParseAddInfo(ref baseItem, addInfo);
             item.Kind = baseItem.Kind;

@@ -199,13 +199,13 @@ namespace ReportETLConfigure.ETL
         /// <returns>Ping object</returns>
         public static Ping Parse(long setupId, string addInfo)
         {
-            // Face and Type are parsed from the string before base fields; DataAddInfo then uses
-            // only the base format, so Face and Type are left out of it.
+            // Face and Type are parsed from the string before base fields; DataAddInfo then holds
+            // them too, as the list overload builds it.
             Ping item = new Ping();
             item.SetupId = setupId;
             item.AddInfo = addInfo;
             parseAddInfo(ref item, addInfo);
-            item.DataAddInfo = ETLItem.baseFormatDataAddInfo(
+            item.DataAddInfo = formatDataAddInfo(item.Face, item.Type,
                 item.Kind, item.ObjectName, item.ValueName, item.Scale, item.Symbol,
                 item.MonY_Value, item.MonY_Cond, item.MonR_Value, item.MonR_Cond);
             return item;
@@ -268,7 +268,7 @@ namespace ReportETLConfigure.ETL
                 gEnable, gId, gName,
                 mEnable, mId, mName,
                 mYValue, mYCond, mRValue, mRCond);
-            // Unlike Parse from an add-info string, this DataAddInfo includes the Face and Type
+            // As in Parse from an add-info string, this DataAddInfo includes the Face and Type
             // pairs.
             pin.DataAddInfo = formatDataAddInfo(pin.Face, pin.Type,
                 kind, oName, vName, wScale, wSymbol,

@@ -207,9 +207,10 @@ namespace ReportETLConfigure.ETL
                         var first = dst.First();
                         // Speed in bits per second is doubled for both directions and divided by 8
                         // to get bytes. Example: 1000000000 gives 250000000 bytes per second. A
-                        // speed that was clamped to 0 gives a threshold of 0, which rejects every
-                        // positive value.
-                        this.UbnormalThreshold = first.Speed * 2/*Duplex mode*/ / 8/*sec per byte*/;
+                        // speed that was clamped to 0 is unusable and leaves the threshold as it is.
+                        if (0 < first.Speed)
+                        {   this.UbnormalThreshold = first.Speed * 2/*Duplex mode*/ / 8/*sec per byte*/;
+                        }
                     }
                     // Stops at the first view that produced a match.
                     if (flat) break;

@@ -168,6 +168,7 @@ namespace ReportETLConfigure.ETL
         public static VMStorage Parse(long setId, string addInfo)
         {
             var item = ParseFromAddInfo(addInfo);
+            item.SetupId = setId;
             item.AddInfo = addInfo;
             item.DataAddInfo = formatDataAddInfo(
                 item.GuestName, item.Drive, item.Type,
@@ -216,8 +217,9 @@ namespace ReportETLConfigure.ETL
             var baseItem = new ETLItem(instance.Conf);
             ETLItem.baseParseAddInfo(ref baseItem, addInfo);
 
-            // Type is not taken from the info string here, so it stays empty on the returned item.
             var item = ParseFromObjectName(baseItem.ObjectName);
+            var match = Regex.Match(addInfo, string.Format(AddInfoKeyValueParse, type));
+            item.Type = match.Success ? match.Groups["val"].Value : string.Empty;
             item.ObjectName = baseItem.ObjectName;
             item.ValueName = baseItem.ValueName;
             item.Scale = baseItem.Scale;

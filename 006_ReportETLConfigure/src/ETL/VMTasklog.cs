@@ -73,12 +73,9 @@ namespace ReportETLConfigure.ETL
             LogSource = logSource;
         }
 
-        /// <summary>
-        /// The isExc argument is not passed on; ParseFromElemnt is always called with false.
-        /// </summary>
         public static VMTasklog Parse(XElement xe, bool isExc = false)
         {
-            var item = ParseFromElemnt(xe, false);
+            var item = ParseFromElemnt(xe, isExc);
 
             return item;
         }
@@ -116,6 +113,7 @@ namespace ReportETLConfigure.ETL
         public static VMTasklog Parse(long setupId, string addInfo)
         {
             var item = ParseFromAddInfo(addInfo);
+            item.SetupId = setupId;
             item.AddInfo = addInfo;
 
             if (setupId != 0)

@@ -183,7 +183,7 @@ namespace ReportETLConfigure.ETL
 		/// <returns></returns>
 		public static VMEvtlog Parse(XElement xe, bool isExc = false)
 		{
-			return VMEvtlog.ParseFromElemnt(xe);
+			return VMEvtlog.ParseFromElemnt(xe, isExc);
 		}
 
 		/// <summary>
@@ -242,6 +242,7 @@ namespace ReportETLConfigure.ETL
 		{
 			// VMEvtlogTypeの判定用にParseFromAddInfoを実行
 			VMEvtlog item = ParseFromAddInfo(addInfo);
+			item.SetupId = setupId;
 			// The caller's string replaces the LogSource-only AddInfo set during parsing, so extra
 			// keys in addInfo are kept unchanged.
 			item.AddInfo = addInfo;
@@ -940,6 +941,7 @@ namespace ReportETLConfigure.ETL
 		{
 			// VMPerfTypeの判定用にParseFromAddInfoを実行
 			VMPerf item = ParseFromAddInfo(addInfo);
+			item.SetupId = setId;
 			// The original string is kept as AddInfo. DataAddInfo is rebuilt from the parsed
 			// fields.
 			item.AddInfo = addInfo;

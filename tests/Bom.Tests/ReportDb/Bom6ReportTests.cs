@@ -68,6 +68,22 @@ namespace Bom.Tests.ReportDb
         }
 
         [Fact]
+        public void SettingsThatCannotBeReadAreNotTakenForAChange()
+        {
+            Bom6Report report = OpenWithEnvironment(Start);
+            StandInServer.Scalar("bom_report", "ALTER TABLE dbo.t_environmental RENAME TO t_environmental_away");
+            try
+            {
+                Assert.False(report.IsEnviromentChange(Extraction(new DateTime(2025, 7, 1)), new Loading()));
+            }
+            finally
+            {
+                StandInServer.Scalar("bom_report", "ALTER TABLE dbo.t_environmental_away RENAME TO t_environmental");
+                report.Close(false);
+            }
+        }
+
+        [Fact]
         public void TermsRunFromTheBaseDateAndAreStored()
         {
             Bom6Report report = OpenWithEnvironment(Start);
@@ -90,6 +106,9 @@ namespace Bom.Tests.ReportDb
 
             Assert.True(report.CreateTables(new List<string> { "t_PerfCounter_202601", "t_Ping_202601" }), report.LastErrorMsg);
             Assert.True(report.CreateInventoryTable(Start, "t_inventory_202601"), report.LastErrorMsg);
+            Assert.False(report.CreateTables(new List<string> { "t_Ping_202601" }));
+            // A rollback with no transaction left open is passed over.
+            report.RollBack("none");
 
             var tables = new List<string>();
             Assert.True(report.GetDataTableList(Start, ref tables), report.LastErrorMsg);

@@ -87,6 +87,17 @@ namespace Bom.Tests.ReportDb
         }
 
         [Fact]
+        public void AConfigurationWithoutTransformationLoadsAtTheDefaultInterval()
+        {
+            Wipe();
+            Configure("1");
+            BfdRoot.UseConfiguration(System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(BfdRoot.ConfFile), "<Transformation>.*</Transformation>", string.Empty, System.Text.RegularExpressions.RegexOptions.Singleline));
+            Assert.Equal(0, BfdRoot.RunReportETL());
+
+            Assert.True(Count("SELECT count(*) FROM dbo.t_PerfCounter_202601") > 0);
+        }
+
+        [Fact]
         public void AnExcludedInstanceGetsNoRows()
         {
             Wipe();
