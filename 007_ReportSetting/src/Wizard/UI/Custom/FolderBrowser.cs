@@ -119,8 +119,8 @@ namespace Wizard.UI.Custom
             {
                 Win32API.Shell32.BROWSEINFO bi = new Win32API.Shell32.BROWSEINFO();
 
-                // Allocate a string buffer big enough to hold a filename.
-                IntPtr ptrBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal( MAX_PATH );
+                // Allocate a string buffer big enough to hold a filename in the system's characters.
+                IntPtr ptrBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal( MAX_PATH * System.Runtime.InteropServices.Marshal.SystemDefaultCharSize );
 
                 // Set up the BROWSEINFO struct
                 bi.pidlRoot = ptrRoot;

@@ -32,7 +32,7 @@ namespace Wizard.UI.Custom
         [StructLayout(LayoutKind.Sequential)]
         public struct RECT32
         {
-            public int right, top, left, bottom;
+            public int left, top, right, bottom;
         }
         
         /// <summary>
