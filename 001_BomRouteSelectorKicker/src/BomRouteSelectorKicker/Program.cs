@@ -62,14 +62,14 @@ namespace BomRouteSelectorKicker
             bool isConvertOnly = cmd.HasParam(Command.CmdConv);
 
             //ファイル変換バッチ起動
-            Command ec = Command.CreateConverter(cmd);
+            Command converter = Command.CreateConverter(cmd);
 
-            ec.Warm();
-            if (!ec.Check())
+            converter.Warm();
+            if (!converter.Check())
             {
                 return (int)ResultCode.ErrorInvalidParameter;
             }
-            ret = ec.Run();
+            ret = converter.Run();
 
 
             //変換後のファイルとメール送信対象のファイルがちがうファイル
@@ -171,9 +171,9 @@ namespace BomRouteSelectorKicker
             //HTTPS版に変更する
             exec.SetSubmoduleForceHTTPS(true);
 
-            for (int var = 0; var < proxys.Count; var++)
+            for (int i = 0; i < proxys.Count; i++)
             {
-                string proxy = proxys[var];
+                string proxy = proxys[i];
                 exec.BuildCurlParameter(proxy);
 
                 if (IsMakeRetryFile(exec))
@@ -181,8 +181,7 @@ namespace BomRouteSelectorKicker
 
                     if (requireRetryFile)
                     {
-                        bool retryFlg = (var == (proxys.Count - 1));
-                        cmdNotify.MakeRetryFile = retryFlg;
+                        cmdNotify.MakeRetryFile = i == proxys.Count - 1;
                     }
                     else
                     {

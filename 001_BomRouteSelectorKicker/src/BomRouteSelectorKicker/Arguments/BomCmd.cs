@@ -82,19 +82,19 @@ namespace BomRouteSelectorKicker.Arguments
         {
             get
             {
-                string mailSettingAttachKey = string.Empty;
-                List<string> attachimentKeys = new List<string> { "u", "a", "conffile" };
+                string mailSettingPath = string.Empty;
+                List<string> attachmentKeys = new List<string> { "u", "a", "conffile" };
 
-                foreach (var attachimentKey in attachimentKeys)
+                foreach (var attachmentKey in attachmentKeys)
                 {
-                    mailSettingAttachKey = this.GetParameterFilePath(attachimentKey);
-                    if (!string.IsNullOrEmpty(mailSettingAttachKey))
+                    mailSettingPath = this.GetParameterFilePath(attachmentKey);
+                    if (!string.IsNullOrEmpty(mailSettingPath))
                     {
                         break;
                     }
                 }
 
-                return mailSettingAttachKey;
+                return mailSettingPath;
             }
         }
 
@@ -132,10 +132,10 @@ namespace BomRouteSelectorKicker.Arguments
                         if (patternCheck.Success)
                         {
                             currentKey = patternCheck.Groups[1].Value;
-                            string splieter = patternCheck.Groups[2].Value; // : must
+                            string separator = patternCheck.Groups[2].Value; // : must
                             // For "-s:abc", the offset is 3, so the value taken is "abc". With no
                             // colon, for "-sabc" the key is "sabc" and the value is empty.
-                            int firstOffset = ("-" + currentKey + splieter).Length;
+                            int firstOffset = ("-" + currentKey + separator).Length;
                             val = arg.Substring(firstOffset);  // value location
                         }
                     }
@@ -194,12 +194,12 @@ namespace BomRouteSelectorKicker.Arguments
             }
         }
 
-        private string GetParameterFilePath(string attachimentKey, bool excluseKey = true)
+        private string GetParameterFilePath(string attachmentKey, bool excludeBrackets = true)
         {
-            string mailSettingAttachKey = string.Empty;
-            if (this.HasParam(attachimentKey))
+            string mailSettingPath = string.Empty;
+            if (this.HasParam(attachmentKey))
             {
-                var attList = this.GetValueList(attachimentKey);
+                var attList = this.GetValueList(attachmentKey);
                 foreach (var item in attList)
                 {
                     Regex attPattern = new Regex(@"<<(.+)>>");
@@ -208,7 +208,7 @@ namespace BomRouteSelectorKicker.Arguments
                     var check = attPattern.Match(item);
                     if (check.Success)
                     {
-                        if (excluseKey)
+                        if (excludeBrackets)
                         {
                             attPath = check.Groups[1].Value;
                         }
@@ -217,14 +217,14 @@ namespace BomRouteSelectorKicker.Arguments
                             attPath = item;
                         }
 
-                        mailSettingAttachKey = attPath;
+                        mailSettingPath = attPath;
 
                         break;
                     }
                 }
             }
 
-            return mailSettingAttachKey;
+            return mailSettingPath;
         }
 
         public string GetSenderIni

@@ -86,7 +86,7 @@ namespace BomRouteSelectorKicker.Arguments
 
         public string ApplicationPath { get; set; }
 
-        public string AttachiFileParams { get; set; }
+        public string AttachFileParams { get; set; }
 
         public string InlineFileParams { get; set; }
 

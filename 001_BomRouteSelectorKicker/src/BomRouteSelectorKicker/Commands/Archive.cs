@@ -47,7 +47,7 @@ namespace BomRouteSelectorKicker.Commands
 
             SubmoduleParameters.Add($"--mailsetting \"{Cmd.MailSettingPath}\"");
             // These four values are inserted without quotes, unlike the paths.
-            SubmoduleParameters.Add($"--attachfilesparam {Cmd.AttachiFileParams}");
+            SubmoduleParameters.Add($"--attachfilesparam {Cmd.AttachFileParams}");
             SubmoduleParameters.Add($"--parameterfileparam {Cmd.MailSettingParamKey}");
             if (!string.IsNullOrEmpty(Cmd.FilePath))
             {

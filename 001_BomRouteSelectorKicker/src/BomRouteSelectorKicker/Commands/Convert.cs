@@ -25,7 +25,7 @@ namespace BomRouteSelectorKicker.Commands
         /// Registry key holding the agent variables used for $(name) expansion; the product name is
         /// upper-cased first, so a BOMW6 setting in any case takes the Wow6432Node branch.
         /// </summary>
-        private static string ValiablesPath
+        private static string VariablesPath
         {
             get
             {
@@ -95,12 +95,12 @@ namespace BomRouteSelectorKicker.Commands
         {
             string exeDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-            Valiables = new Dictionary<string, string>();
-            InitializeValiables();
+            Variables = new Dictionary<string, string>();
+            InitializeVariables();
 
             string dir = Settings.Default.WorkDir;
             if (String.IsNullOrEmpty(dir)) { dir = exeDir; }
-            WorkDir = ParseValiables(dir);
+            WorkDir = ParseVariables(dir);
             if (!Directory.Exists(WorkDir))
             {
                 try { Directory.CreateDirectory(WorkDir); }
@@ -119,19 +119,19 @@ namespace BomRouteSelectorKicker.Commands
             // セレクタパス
             dir = Settings.Default.SelectorPath;
             if (String.IsNullOrEmpty(dir)) { dir = exeDir; }
-            dir = ParseValiables(dir);
+            dir = ParseVariables(dir);
             SelectorPath = Path.Combine(dir, Settings.Default.SelectorExe);
 
             // HTTP設定パス
-            dir = ParseValiables(Settings.Default.HttpIni);
+            dir = ParseVariables(Settings.Default.HttpIni);
             HttpIniPath = dir;
 
             // エラー時出力パス
-            dir = ParseValiables(Settings.Default.ErrOut);
+            dir = ParseVariables(Settings.Default.ErrOut);
             ErrOutPath = dir;
 
             // リトライ設定パス
-            dir = ParseValiables(Settings.Default.RetryIni);
+            dir = ParseVariables(Settings.Default.RetryIni);
             RetryIniPath = dir;
             // Loads the retry settings now because Run copies the subject prefix, timeout and
             // delete interval from them.
@@ -156,7 +156,7 @@ namespace BomRouteSelectorKicker.Commands
 
         public override string CommandName => CmdConv;
 
-        protected Dictionary<string, string> Valiables { get; private set; }
+        protected Dictionary<string, string> Variables { get; private set; }
 
         /// <summary>
         /// コマンド実行前の準備
@@ -169,7 +169,7 @@ namespace BomRouteSelectorKicker.Commands
                 var parseValueList = new List<string>();
                 foreach (var value in item.Value)
                 {
-                    var parseValue = ParseValiables(value);
+                    var parseValue = ParseVariables(value);
                     parseValueList.Add(parseValue);
                 }
                 Cmd.SetParam(item.Key, parseValueList);
@@ -266,13 +266,13 @@ namespace BomRouteSelectorKicker.Commands
                 var val = Cmd.GetValue(key);
                 // When the value does not parse, DelType is left unset, but the key is still
                 // removed.
-                int num = 2;
-                if (int.TryParse(val, out num))
+                int code = 2;
+                if (int.TryParse(val, out code))
                 {
                     var delType = DelType.None.ToString();
                     // Codes 0, 1 and 2 give "success", "always" and "none"; any other integer
                     // falls back to "none".
-                    switch ((DelType)num)
+                    switch ((DelType)code)
                     {
                         case DelType.Success:
                             delType = DelType.Success.ToString();
@@ -412,36 +412,36 @@ namespace BomRouteSelectorKicker.Commands
         /// </summary>
         /// <param name="valStr"></param>
         /// <returns></returns>
-        private string ParseValiables(string valStr)
+        private string ParseVariables(string valStr)
         {
             // Expands at most three $(name) tokens; the greedy (.*) matches the rightmost token
             // first. Unknown names stay as written, and because they still match, each one uses up
             // a pass.
-            var valiableRegex = new Regex(@"(.*)(\$\([^\)]+\))(.*)");
+            var variableRegex = new Regex(@"(.*)(\$\([^\)]+\))(.*)");
             var nameRegex = new Regex(@"\$\(([^\)]+)\)");
             string parseStr = valStr;
             for (int i = 0; i != 3; i++)
             {
                 string head = string.Empty;
-                var matchValiable = valiableRegex.Match(parseStr);
-                if ( !matchValiable.Success) { break; }
+                var matchVariable = variableRegex.Match(parseStr);
+                if ( !matchVariable.Success) { break; }
 
-                head = matchValiable.Groups[1].Value;
-                var variable = matchValiable.Groups[2].Value;
+                head = matchVariable.Groups[1].Value;
+                var variable = matchVariable.Groups[2].Value;
                 var matchName = nameRegex.Match(variable);
                 if (matchName.Success)
                 {
                     var name = matchName.Groups[1].Value;
-                    if (Valiables.ContainsKey(name))
+                    if (Variables.ContainsKey(name))
                     {
-                        head += Valiables[name];
+                        head += Variables[name];
                     }
                     else
                     {
                         head += variable;
                     }
                 }
-                head += matchValiable.Groups[3].Value;
+                head += matchVariable.Groups[3].Value;
                 parseStr = head;
             }
             return parseStr;
@@ -506,9 +506,9 @@ namespace BomRouteSelectorKicker.Commands
             }
         }
 
-        private void InitializeValiables()
+        private void InitializeVariables()
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(ValiablesPath);
+            RegistryKey key = Registry.LocalMachine.OpenSubKey(VariablesPath);
             if ( key == null ) { return; }
 
             var names = key.GetValueNames();
@@ -519,7 +519,7 @@ namespace BomRouteSelectorKicker.Commands
                 {
                     // Add throws on a duplicate name, though registry value names are unique per
                     // key.
-                    Valiables.Add(name, val.ToString());
+                    Variables.Add(name, val.ToString());
                 }
             }
         }
@@ -534,7 +534,7 @@ namespace BomRouteSelectorKicker.Commands
         private class IMailToMxMail : ArgumentConverter
         {
             /// <summary> 添付ファイルパラメータ </summary>
-            public const string ParamKeyAttachiFile = "a";
+            public const string ParamKeyAttachFile = "a";
             /// <summary> インラインファイル（画像）パラメータ </summary>
             public const string ParamKeyIncludeFile = "i";
             /// <summary> titleパラメータキー </summary>
@@ -599,7 +599,7 @@ namespace BomRouteSelectorKicker.Commands
 
                 // MxMail用の添付ファイル、インラインファイルパラメータ
                 cmd.ApplicationPath = Path.Combine(BinPath, ModuleMxMail);
-                cmd.AttachiFileParams = ParamKeyAttachiFile;
+                cmd.AttachFileParams = ParamKeyAttachFile;
                 cmd.InlineFileParams = ParamKeyIncludeFile;
                 cmd.MailSettingParamKey = ParamKeyMailSetting;
                 cmd.SubjectParamKey = ParamKeyMailSubject;
@@ -689,15 +689,15 @@ namespace BomRouteSelectorKicker.Commands
                 if (cmd.HasParam("g"))
                 {
                     var smtpAuth = cmd.GetValue("g");
-                    int num = 0;
-                    if (!int.TryParse(smtpAuth, out num))
+                    int code = 0;
+                    if (!int.TryParse(smtpAuth, out code))
                     {
                         ret = false;
                     }
                     else
                     {
                         smtpAuth = SmtpAuth.PLAIN.ToString();
-                        switch ((SmtpAuth)num)
+                        switch ((SmtpAuth)code)
                         {
                             case SmtpAuth.PLAIN:
                                 smtpAuth = SmtpAuth.PLAIN.ToString();
@@ -754,7 +754,7 @@ namespace BomRouteSelectorKicker.Commands
                 }
 
                 // MxMailパラメータ取りまとめ
-                foreach(var key in new string[] { ParamKeyAttachiFile, ParamKeyIncludeFile })
+                foreach(var key in new string[] { ParamKeyAttachFile, ParamKeyIncludeFile })
                 {
                     if ( cmd.HasParam(key))
                     {
@@ -776,34 +776,34 @@ namespace BomRouteSelectorKicker.Commands
             {
                 // <<...>> 指定は除外し、<filename> 指定はインラインファイルに移す
                 var reExe = new Regex(@"^<<.+>>$");
-                var re1 = new Regex(@"^<(.+)>$");
-                var notExists = new List<string>();
-                var hasSpaces = cmd.HasParam("i") ? new List<string>(cmd.GetValueList("i")) : new List<string>();
+                var reInline = new Regex(@"^<(.+)>$");
+                var files = new List<string>();
+                var inlineFiles = cmd.HasParam("i") ? new List<string>(cmd.GetValueList("i")) : new List<string>();
                 foreach (var v in values)
                 {
                     var matchExe = reExe.Match(v);
-                    var match = re1.Match(v);
+                    var match = reInline.Match(v);
                     if (!matchExe.Success)
                     {
                         if (match.Success)
                         {
-                            hasSpaces.Add(match.Groups[1].Value);
+                            inlineFiles.Add(match.Groups[1].Value);
                         }
                         else
                         {
-                            notExists.Add(v);
+                            files.Add(v);
                         }
                     }
                 }
-                if (hasSpaces.Count > 0)
+                if (inlineFiles.Count > 0)
                 {
-                    cmd.SetParam(cmd.InlineFileParams, hasSpaces);
+                    cmd.SetParam(cmd.InlineFileParams, inlineFiles);
                     cmd.SetParam(cmd.InlineFileParams, new List<string>() { cmd.GetValue(cmd.InlineFileParams, ",") });
                 }
 
                 // When nothing remains, the key is still set, with an empty list.
-                cmd.SetParam(key, notExists);
-                if (notExists.Count > 0)
+                cmd.SetParam(key, files);
+                if (files.Count > 0)
                 {
                     cmd.SetParam(key, new List<string>() { cmd.GetValue(key, ",") });
                 }

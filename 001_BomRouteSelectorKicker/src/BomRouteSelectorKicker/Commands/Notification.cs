@@ -41,7 +41,7 @@ namespace BomRouteSelectorKicker.Commands
             }
             SubmoduleParameters.Add("--mailsetting \"" + Cmd.MailSettingPath + "\"");
             SubmoduleParameters.Add("--parameterfileparam " + Cmd.MailSettingParamKey);
-            SubmoduleParameters.Add("--attachfilesparam " + Cmd.AttachiFileParams);
+            SubmoduleParameters.Add("--attachfilesparam " + Cmd.AttachFileParams);
             SubmoduleParameters.Add("--inlinefilesparam " + Cmd.InlineFileParams);
             // An empty retry title is passed as an explicit "" so the option keeps its value
             // argument.

@@ -46,7 +46,7 @@ namespace BomRouteSelectorKicker.Net
         /// </summary>
         public static WebProxy NtlmAuth(WebProxy proxy, string user, string password, string domain = "")
         {
-            return NtlmAuth(proxy, CraeteCredential(user, password, domain));
+            return NtlmAuth(proxy, CreateCredential(user, password, domain));
         }
 
         public static WebProxy NtlmAuth(WebProxy proxy, NetworkCredential credential)
@@ -77,7 +77,7 @@ namespace BomRouteSelectorKicker.Net
 
         public static WebProxy BasicAuth(WebProxy proxy, string user, string password, string domain = "")
         {
-            return BasicAuth(proxy, CraeteCredential(user, password, domain));
+            return BasicAuth(proxy, CreateCredential(user, password, domain));
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace BomRouteSelectorKicker.Net
         /// <summary>
         /// Returns null when user is empty. Domain is set only when it is non-empty.
         /// </summary>
-        private static NetworkCredential CraeteCredential(string user, string password, string domain = "")
+        private static NetworkCredential CreateCredential(string user, string password, string domain = "")
         {
             NetworkCredential nc = null;
             if (!string.IsNullOrEmpty(user))
