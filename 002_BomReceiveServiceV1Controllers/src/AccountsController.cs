@@ -70,12 +70,12 @@ namespace BomReceiveService.V1.Controllers
 
             // The new account is built from the request's user name only; the password is passed
             // separately so Identity hashes it during creation.
-            var admin = new ApplicationUser
+            var newUser = new ApplicationUser
             {
                 UserName = model.UserName,
             };
 
-            var createResult = await _userManager.CreateAsync(admin, model.Password);
+            var createResult = await _userManager.CreateAsync(newUser, model.Password);
             if (createResult.Succeeded) 
             {
                 // The user is fetched again by name so the role is assigned to the stored record;
@@ -164,7 +164,7 @@ namespace BomReceiveService.V1.Controllers
             // existing users.
             if(user == null)
             {
-                _logger.LogWarning($"ID(" + request.Id + ")に一致するユーザーが存在しません。");
+                _logger.LogWarning("ID(" + request.Id + ")に一致するユーザーが存在しません。");
                 return new CustomJsonResult(System.Net.HttpStatusCode.NotFound, new ErrorDetails { StatusCode = 404, Message = "There is no user corresponding to the ID."});
             }
 
@@ -173,14 +173,14 @@ namespace BomReceiveService.V1.Controllers
             // If no "admin" user exists, the delete is refused with 400 and no user is removed.
             if(admin == null)
             {
-                _logger.LogError($"adminユーザーの取得に失敗しました。");
+                _logger.LogError("adminユーザーの取得に失敗しました。");
                 return new CustomJsonResult(System.Net.HttpStatusCode.BadRequest, new ErrorDetails { StatusCode = 400, Message = "There is no user corresponding to the ID."});
             }
             // Only the account named "admin" is protected; other users in the Admin role can still
             // be deleted.
             if (admin.Id == user.Id)
             {
-                _logger.LogInformation($"adminユーザーなので削除しませんでした。");
+                _logger.LogInformation("adminユーザーなので削除しませんでした。");
                 return new CustomJsonResult(System.Net.HttpStatusCode.BadRequest, new ErrorDetails { StatusCode = 400, Message = "The user cannot be deleted."});
             }
 

@@ -61,10 +61,10 @@ namespace BomReceiveService.V1.Controllers
             }
 
             // ファイル名のエンコードをデコード
-            var filenameForDecode = DecodeFileName(file);
+            var fileName = DecodeFileName(file);
 
             // 指定の保存先にファイル出力
-            var location = new Uri(Path.Combine(_savePath, Path.GetFileName(filenameForDecode)));
+            var location = new Uri(Path.Combine(_savePath, Path.GetFileName(fileName)));
             _logger.LogInformation($"保存先パス：{location}"); 
             // An existing file is never overwritten; a second upload with the same name gets 409.
             if(System.IO.File.Exists(location.LocalPath))
@@ -101,10 +101,10 @@ namespace BomReceiveService.V1.Controllers
             // URL-decoding turns percent-encoded UTF-8 back into text, e.g. "%E3%81%82.xml"
             // becomes a one-character Japanese name followed by ".xml"; a literal "+" also becomes
             // a space.
-            var filenameForDecode = HttpUtility.UrlDecode(filename.ToString());
-            _logger.LogInformation("ファイル名(UTF-8デコード後)：" + filenameForDecode);
+            var decodedFileName = HttpUtility.UrlDecode(filename.ToString());
+            _logger.LogInformation("ファイル名(UTF-8デコード後)：" + decodedFileName);
 
-            return filenameForDecode;
+            return decodedFileName;
         }
     }    
 }
