@@ -135,12 +135,12 @@ namespace BomEasySettingWizard
 
             Group[] serialGroup = null;
 
-            string arg = Path.Combine(Application.StartupPath, WIZARD_SETTINGS_FILE);
+            string settingsPath = Path.Combine(Application.StartupPath, WIZARD_SETTINGS_FILE);
 
             try
             {
                 //設定ファイルの呼び出し
-                serialGroup = LoadSettings(arg);
+                serialGroup = LoadSettings(settingsPath);
 
                 //登録順に並び替える
                 serialGroup = serialGroup.OrderBy(p => p.Idx).ToArray();
@@ -156,7 +156,7 @@ namespace BomEasySettingWizard
             }
             catch (FileNotFoundException exFnf)
             {
-                string msg = string.Format(Resources.FileNotFound, arg);
+                string msg = string.Format(Resources.FileNotFound, settingsPath);
                 _logger.LoggingExceptionMessageBox(msg, exFnf, true);
                 // Returning early leaves _IsInitOK false and _groups null. OnLoad then skips
                 // LoadWizard, and FormClosed's null check skips disposal.
@@ -623,7 +623,7 @@ namespace BomEasySettingWizard
                             InitSequenceLabels();
                             foreach (KeyValuePair<int, LinkLabel> kvp in _sequenceLabels)
                             {
-                                _logger.AttacheLinkLabelLogging(kvp.Value);
+                                _logger.AttachLinkLabelLogging(kvp.Value);
                             }
                             // Labels are redrawn around the current page's position in the updated
                             // page list.

@@ -79,7 +79,7 @@ namespace BomEasySettingWizard
                 if (control is LinkLabel)
                 {
                     LinkLabel linkLabel = (LinkLabel)control;
-                    AttacheLinkLabelLogging(linkLabel);
+                    AttachLinkLabelLogging(linkLabel);
                     continue;
 
                 }
@@ -102,7 +102,7 @@ namespace BomEasySettingWizard
             }
         }
 
-        public void AttacheLinkLabelLogging(LinkLabel linkLabel)
+        public void AttachLinkLabelLogging(LinkLabel linkLabel)
         {
             linkLabel.LinkClicked += LogLinkLabelLinkClicked;
         }

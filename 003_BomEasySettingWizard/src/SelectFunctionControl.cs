@@ -126,7 +126,7 @@ namespace BomEasySettingWizard
                 }
 
                 TreeNode node = new TreeNode(g.name);
-                int defalutFuncCnt = 0;
+                int defaultFuncCount = 0;
                 foreach (PluginSetting p in g.PluginList)
                 {
                     // A plug-in that failed to load has no page, so it offers no function.
@@ -144,7 +144,7 @@ namespace BomEasySettingWizard
                         // Checked is set while the node is still detached from treeFunction, so
                         // defaults raise no AfterCheck and no UpdateMenuEvent.
                         child.Checked = true;
-                        defalutFuncCnt++;
+                        defaultFuncCount++;
                     }
 
                     node.Nodes.Add(child);
@@ -152,7 +152,7 @@ namespace BomEasySettingWizard
 
                 // The group is checked only when every function is a default: 3 of 3 checks it, 2
                 // of 3 does not. A group with no functions is checked too, since 0 equals 0.
-                if (defalutFuncCnt == g.PluginList.Length)
+                if (defaultFuncCount == g.PluginList.Length)
                 {
                     // すべての機能がデフォルトなので、機能グループごとチェック
                     node.StateImageIndex = 1;
