@@ -96,7 +96,7 @@ namespace ReportETL
                 return -100;
             }
             Logger.Instance.Trace("Connect Success...");
-            Logger.Instance.Trace("Check EnviromentChange...");
+            Logger.Instance.Trace("Check EnvironmentChange...");
             
             // インスタンス除外リストの構築（EBomInsから抽出）
             List<int> exclusInstances = trs.EBomIns.Select(r => r.InstanceSetupId).ToList();
@@ -107,13 +107,13 @@ namespace ReportETL
             // two failures return different codes.
             try
             {
-                if (ra.IsEnviromentChange(et, ld))
+                if (ra.IsEnvironmentChange(et, ld))
                 {
-                    Logger.Instance.Info("EnviromentChange...");
+                    Logger.Instance.Info("EnvironmentChange...");
                     try
                     {
                         //バインド変更
-                        ra.EnviromentChange(et, ld);
+                        ra.EnvironmentChange(et, ld);
                     }
                     catch (Exception ex)
                     {
@@ -387,7 +387,7 @@ namespace ReportETL
                             if (!reportRecords.NewRecordCount.Equals(0))
                             {
                                 //TransForm(増減値算出)
-                                tagItem.CalcurateIncrementalValue();
+                                tagItem.CalculateIncrementalValue();
 
                                 //残存量算出後、ロールバック用にSampling値を退避
                                 var restoralName = tagItem.MonitorId.ToString() + "_" + RequestTime.ToString("yyyyMMdd_hhmmss");
@@ -448,7 +448,7 @@ namespace ReportETL
                                         // Excluded等でfullInstancesに含まれない→スキップ
                                         Logger.Instance.Warn(string.Format("Instance {0} not found in fullInstances (possibly excluded), skipping...", instanceId));
                                         // The continue moves on to the next tag, and the finally
-                                        // block still runs ShrinkLog and CrearRecords.
+                                        // block still runs ShrinkLog and ClearRecords.
                                         continue;
                                     }
                                     // compInstances keeps each instance's BOM state to one write
@@ -481,7 +481,7 @@ namespace ReportETL
                                     ra.ShrinkLog();
                                     // This runs whether the monitor committed or not, so records
                                     // never carry over into the next tag or term.
-                                    tagItem.CrearRecords();
+                                    tagItem.ClearRecords();
                                 }
                             }
                         }

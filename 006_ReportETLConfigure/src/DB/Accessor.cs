@@ -134,7 +134,7 @@ namespace ReportETLConfigure.DB
             Logger.Instance.Trace("");
             bool flat = false;
 
-            // check whether the connection is alerady open
+            // check whether the connection is already open
             if (this.Connect != null)
             {
                 if (this.Connect.State == ConnectionState.Open)
@@ -216,7 +216,7 @@ namespace ReportETLConfigure.DB
             }
             finally
             {
-                // always dispose, because that reoccured Open must be alreadny disposed
+                // always dispose, because that reoccurred Open must be already disposed
                 if (this.Connect != null)
                 {   this.Connect.Dispose();
                     this.Connect = null;

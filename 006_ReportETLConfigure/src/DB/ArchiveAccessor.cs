@@ -13,7 +13,7 @@ using ReportETLConfigure.DB;
 namespace ReportETLConfigure.DB
 {
     /// <summary>
-    /// To access to ArchiveDB directoly
+    /// To access to ArchiveDB directly
     /// </summary>
     public class ArchiveAccessor : Accessor, ReportETLConfigure.Interfaces.IArchiveAccessor
     {

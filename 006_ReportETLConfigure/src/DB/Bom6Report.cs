@@ -74,7 +74,7 @@ namespace ReportETLConfigure.DB
             if (base.Open())
             {
                 Dictionary<string, string> env = new Dictionary<string, string>();
-                getEnviroment(ref env);
+                getEnvironment(ref env);
                 bool Chk = true;
                 // IS_RUNNING holds an XML element naming the machine that opened the database; a
                 // non-empty value means another run still holds it.
@@ -96,7 +96,7 @@ namespace ReportETLConfigure.DB
                     string running = BomETLConfigure.XmlDEC.ToString();
                     running += run.ToString();
                     env.Add(ConfIS_RUNNING, running);
-                    ret = setEnviroment(env);
+                    ret = setEnvironment(env);
                 }
             }
             else
@@ -140,7 +140,7 @@ namespace ReportETLConfigure.DB
                     string running = BomETLConfigure.XmlDEC.ToString();
                     running += run.ToString();
                     env.Add(ConfIS_RUNNING, running);
-                    bool ret = setEnviroment(env);
+                    bool ret = setEnvironment(env);
                     if (!ret)
                     {
                         Log.Logger.Instance.Error(this.LastErrorMsg);
@@ -153,7 +153,7 @@ namespace ReportETLConfigure.DB
 
         // 環境情報
         #region 環境情報
-        public override bool IsEnviromentChange(ReportETLConfigure.ETL.Extraction et, ReportETLConfigure.ETL.Loading ld)
+        public override bool IsEnvironmentChange(ReportETLConfigure.ETL.Extraction et, ReportETLConfigure.ETL.Loading ld)
         {
             Log.Logger.Instance.Trace("");
             this.Env = et;
@@ -164,7 +164,7 @@ namespace ReportETLConfigure.DB
             int cnt = 0;
             try
             {
-                cnt = GetEnviroment(out current, out currLoad);
+                cnt = GetEnvironment(out current, out currLoad);
             }
             catch (Exception e)
             {
@@ -212,7 +212,7 @@ namespace ReportETLConfigure.DB
         /// Upserts each key into t_environmental; a failure on one key is logged and the remaining
         /// keys are still written, and the result is false if any key failed.
         /// </summary>
-        private bool setEnviroment(Dictionary<string, string> envs)
+        private bool setEnvironment(Dictionary<string, string> envs)
         {
             bool isSuccess = true;
             foreach (KeyValuePair<string, string> env in envs)
@@ -286,7 +286,7 @@ namespace ReportETLConfigure.DB
         /// Reads every setting into the dictionary; Add throws on a duplicate key, which is caught
         /// and reported as failure.
         /// </summary>
-        private bool getEnviroment(ref Dictionary<string, string> current)
+        private bool getEnvironment(ref Dictionary<string, string> current)
         {
             bool isSuccess = true;
 
@@ -339,15 +339,12 @@ namespace ReportETLConfigure.DB
         /// Rebuilds the Extraction and Loading objects from the stored XML; returns the number of
         /// stored settings other than IS_RUNNING, 0 when there are none, -1 on read failure.
         /// </summary>
-        public override int GetEnviroment(out ReportETLConfigure.ETL.Extraction et, out ReportETLConfigure.ETL.Loading ld)
+        public override int GetEnvironment(out ReportETLConfigure.ETL.Extraction et, out ReportETLConfigure.ETL.Loading ld)
         {
             Log.Logger.Instance.Trace("");
             Dictionary<string, string> envs;
-            string arcDb = String.Empty;
-            string famiDb = String.Empty;
-            string repoDb = String.Empty;
             envs = new Dictionary<string, string>();
-            if (!getEnviroment(ref envs))
+            if (!getEnvironment(ref envs))
             {
                 Log.Logger.Instance.Error(this.LastErrorMsg);
                 et = null;
@@ -500,19 +497,19 @@ namespace ReportETLConfigure.DB
         /// Resets the whole database first, then stores the new settings; the reset failing aborts
         /// with an exception before any setting is written, and so does a failed write.
         /// </summary>
-        public override void EnviromentChange(ReportETLConfigure.ETL.Extraction et, ReportETLConfigure.ETL.Loading ld)
+        public override void EnvironmentChange(ReportETLConfigure.ETL.Extraction et, ReportETLConfigure.ETL.Loading ld)
         {
             Log.Logger.Instance.Trace("");
             if (!InitializeDB())
             {
                 Log.Logger.Instance.Error(this.LastErrorMsg);
-                throw new Exception("EnviromentChange Fatal Failed");
+                throw new Exception("EnvironmentChange Fatal Failed");
             }
 
             Dictionary<string, string> envs = new Dictionary<string, string>();
 
             // Every stored value is the XML declaration followed by one serialized element, the
-            // same form that GetEnviroment parses back.
+            // same form that GetEnvironment parses back.
             String running = BomETLConfigure.XmlDEC.ToString();
             running = BomETLConfigure.XmlDEC.ToString();
             running += ConnectionInfo.Serialize(et.ConnectInfo()).ToString();
@@ -555,10 +552,10 @@ namespace ReportETLConfigure.DB
                     envs.Add(key, running);
                 }
             }
-            if (!setEnviroment(envs))
+            if (!setEnvironment(envs))
             {
                 Log.Logger.Instance.Error(this.LastErrorMsg);
-                throw new Exception("EnviromentChange Fatal Failed");
+                throw new Exception("EnvironmentChange Fatal Failed");
             }
             this.Env = et;
         }
@@ -863,7 +860,7 @@ namespace ReportETLConfigure.DB
                             string prodCode = (string)dr["product_code"];
                             int prodCdVal = int.MinValue;
                             // A product code that is not numeric leaves prodCdVal as set by ToInt.
-                            ReportETLConfigure.LIB.Extentions.ToInt(prodCode, out prodCdVal);
+                            ReportETLConfigure.LIB.Extensions.ToInt(prodCode, out prodCdVal);
                             string type = (string)dr["instance_type"];
                             type = type.TrimEnd();
                             string name = (string)dr["instance_name"];
@@ -876,7 +873,7 @@ namespace ReportETLConfigure.DB
                             hostAlias = hostAlias.TrimEnd();
                             int idbegin = (int)dr["history_id_begin"];
                             int idend = (int)dr["history_id_end"];
-                            BomInstanceDATA bid = new BomInstanceDATA(instanceId, prodCdVal, type, name, hostName, hostUniqueName, hostAlias, (long)idbegin, (long)idend);
+                            BomInstanceDATA bid = new BomInstanceDATA(instanceId, prodCdVal, type, name, hostName, hostUniqueName, hostAlias, idbegin, idend);
                             if (!bids.Contains(bid))
                             {
                                 bids.Add(bid);
@@ -1130,7 +1127,7 @@ namespace ReportETLConfigure.DB
                             Type trsItemType = null;
                             // Only NIC items transformed to bytes per second get a transformation
                             // object attached, built with the period start date.
-                            if (TranstormationItem.IsApplicable(item, out trsItemType) && trsItemType.Equals(typeof(NicInfoBytesPerSec)))
+                            if (TransformationItem.IsApplicable(item, out trsItemType) && trsItemType.Equals(typeof(NicInfoBytesPerSec)))
                             {
                                 NicInfoBytesPerSec st = new NicInfoBytesPerSec(item, instanceId, monitorId, startDate);
                                 sd.TrsItem = st;
@@ -1947,7 +1944,7 @@ namespace ReportETLConfigure.DB
                 // goes in as Money, which keeps four decimal places.
                 if(!summary.Max.Equals(double.MinValue))
                 {
-                    command.Parameters["@maximum_value"].Value = (double)summary.Max;
+                    command.Parameters["@maximum_value"].Value = summary.Max;
                 }
                 else
                 {
@@ -1965,7 +1962,7 @@ namespace ReportETLConfigure.DB
                 command.Parameters.Add("@minimum_value", System.Data.SqlDbType.Money);
                 if (!summary.Min.Equals(double.MinValue))
                 {
-                    command.Parameters["@minimum_value"].Value = (double)summary.Min;
+                    command.Parameters["@minimum_value"].Value = summary.Min;
                 }
                 else
                 {
@@ -1983,7 +1980,7 @@ namespace ReportETLConfigure.DB
                 command.Parameters.Add("@average_value", System.Data.SqlDbType.Money);
                 if (!summary.Avg.Equals(double.MinValue))
                 {
-                    command.Parameters["@average_value"].Value = (double)summary.Avg;
+                    command.Parameters["@average_value"].Value = summary.Avg;
                 }
                 else
                 {
@@ -1992,7 +1989,7 @@ namespace ReportETLConfigure.DB
                 command.Parameters.Add("@sum_value", System.Data.SqlDbType.Decimal);
                 if (!summary.Sum.Equals(double.MinValue))
                 {
-                    command.Parameters["@sum_value"].Value = (double)summary.Sum;
+                    command.Parameters["@sum_value"].Value = summary.Sum;
                 }
                 else
                 {
@@ -2001,7 +1998,7 @@ namespace ReportETLConfigure.DB
                 command.Parameters.Add("@incremental_base", System.Data.SqlDbType.Money);
                 if (!summary.IncBase.Equals(double.MinValue))
                 {
-                    command.Parameters["@incremental_base"].Value = (double)summary.IncBase;
+                    command.Parameters["@incremental_base"].Value = summary.IncBase;
                 }
                 else
                 {
@@ -2010,7 +2007,7 @@ namespace ReportETLConfigure.DB
                 command.Parameters.Add("@incremental_max", System.Data.SqlDbType.Money);
                 if (!summary.IncMax.Equals(double.MinValue))
                 {
-                    command.Parameters["@incremental_max"].Value = (double)summary.IncMax;
+                    command.Parameters["@incremental_max"].Value = summary.IncMax;
                 }
                 else
                 {
@@ -2019,7 +2016,7 @@ namespace ReportETLConfigure.DB
                 command.Parameters.Add("@incremental_total", System.Data.SqlDbType.Money);
                 if (!summary.IncTotal.Equals(double.MinValue))
                 {
-                    command.Parameters["@incremental_total"].Value = (double)summary.IncTotal;
+                    command.Parameters["@incremental_total"].Value = summary.IncTotal;
                 }
                 else
                 {
@@ -3016,7 +3013,7 @@ namespace ReportETLConfigure.DB
         /// Joins one comparison per code, e.g. codes {1, 2} with "&lt;&gt;" and "and" give " p
         /// &lt;&gt; 1  and  p &lt;&gt; 2 ".
         /// </summary>
-        private string BuildWhereClause(int[] values, string valiableName, string ope = "=", string conjunction = "or")
+        private string BuildWhereClause(int[] values, string columnName, string ope = "=", string conjunction = "or")
         {
             string whereClause = "";
             foreach (int val in values)
@@ -3025,7 +3022,7 @@ namespace ReportETLConfigure.DB
                 {
                     whereClause += string.Format(" " + conjunction + " ", "");
                 }
-                whereClause += string.Format(string.Format(" {0} {1} {2} ", valiableName, ope, val), "");
+                whereClause += string.Format(string.Format(" {0} {1} {2} ", columnName, ope, val), "");
             }
             return whereClause;
         }
@@ -4589,7 +4586,7 @@ namespace ReportETLConfigure.DB
                         // If several log files match, the last row read is used.
                         while (dr.Read())
                         {
-                            LIB.Extentions.ToInt(dr["file_id"].ToString(), out fileId);
+                            LIB.Extensions.ToInt(dr["file_id"].ToString(), out fileId);
                             fileName = dr["physical_name"].ToString();
                         }
                         ret = true;

@@ -5,7 +5,7 @@ namespace ReportETLConfigure.DB
     public class BomInstanceDATA
     {
         //-------------------------------------------
-        // Propety
+        // Property
         //-------------------------------------------
         #region PropertyData
 
@@ -112,14 +112,14 @@ namespace ReportETLConfigure.DB
             TermIdEnd = copyBase.TermIdEnd;
         }
 
-        public BomInstanceDATA(int id,int product,string insType,string name, string host, string hostUnqName, string hostAlias)
+        public BomInstanceDATA(int id,int product,string insType,string name, string host, string hostUniqueName, string hostAlias)
         {
             InstanceId = id;
             ProduceCode = product;
             InstanceType = insType;
             InstanceName = name;
             HostName = host;
-            HostUniqueName = hostUnqName;
+            HostUniqueName = hostUniqueName;
             AliasHostName = hostAlias;
             // Int32.MinValue marks a term range that is not set. The properties are Int64, but the
             // marker is the Int32 minimum, so checks for unset values must compare against that
@@ -128,8 +128,8 @@ namespace ReportETLConfigure.DB
             TermIdEnd = Int32.MinValue;
         }
 
-        public BomInstanceDATA(int id, int product, string insType, string name, string host, string hostUnqName, string hostAlias,Int64 tid_begin,Int64 tid_end)
-            :this(id, product, insType, name, host, hostUnqName, hostAlias)
+        public BomInstanceDATA(int id, int product, string insType, string name, string host, string hostUniqueName, string hostAlias,Int64 tid_begin,Int64 tid_end)
+            :this(id, product, insType, name, host, hostUniqueName, hostAlias)
         {
             TermIdBegin = tid_begin;
             TermIdEnd = tid_end;

@@ -3,9 +3,9 @@ using ReportETLConfigure.Log;
 
 namespace ReportETLConfigure.DB
 {
-    public class EnviromentData
+    public class EnvironmentData
     {
-        public Dictionary<string, string> Enviroments
+        public Dictionary<string, string> Environments
         {
             get;
             set;
@@ -18,9 +18,9 @@ namespace ReportETLConfigure.DB
         public override string ToString()
         {
             // Concatenates every entry as key:value with no separator between pairs and also
-            // writes each pair to the debug log. A null Enviroments throws here.
+            // writes each pair to the debug log. A null Environments throws here.
             string str = string.Empty;
-            foreach(KeyValuePair<string, string> data in this.Enviroments)
+            foreach(KeyValuePair<string, string> data in this.Environments)
             {
                 string s = string.Format("{0}:{1}", data.Key, data.Value);
                 str += s;

@@ -55,14 +55,14 @@ namespace ReportETLConfigure.DB
         /// <summary>
         /// Speed prefers the adapter speed text and otherwise uses the link speed text.
         /// </summary>
-        public NetworkInterfaceDATA(int iid, string desc, string addr, string subnet, string sna, string sls, string cmErrCode)
+        public NetworkInterfaceDATA(int iid, string desc, string addr, string subnet, string speedNetworkAdapter, string speedLinkSpeed, string cmErrCode)
         {
             this.instance_setup_id = iid;
             this.Description = desc;
             this.IPAddress = addr;
             this.IPSubnet = subnet;
-            this.SpeedNetworkAdapter = sna;
-            this.SpeedLinkSpeed = sls;
+            this.SpeedNetworkAdapter = speedNetworkAdapter;
+            this.SpeedLinkSpeed = speedLinkSpeed;
             this.ConfigManagerErrorCode = cmErrCode;
 
             // On a failed parse, TryParse sets tmp to 0, so the starting value is never used.

@@ -48,17 +48,17 @@ namespace ReportETLConfigure.DB {
 			base.Close();
 		}
 
-		public virtual bool IsEnviromentChange(Extraction et, Loading ld) {
+		public virtual bool IsEnvironmentChange(Extraction et, Loading ld) {
 			Logger.Instance.Trace("");
 
 			throw new NotImplementedException();
 		}
-		public virtual void EnviromentChange(Extraction et, Loading ld) {
+		public virtual void EnvironmentChange(Extraction et, Loading ld) {
 			Logger.Instance.Trace("");
 
 			throw new NotImplementedException();
 		}
-		public virtual int GetEnviroment(out Extraction et, out Loading ld) {
+		public virtual int GetEnvironment(out Extraction et, out Loading ld) {
 			Logger.Instance.Trace("");
 			
 			throw new NotImplementedException();

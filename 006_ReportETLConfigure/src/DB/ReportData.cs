@@ -339,7 +339,7 @@ namespace ReportETLConfigure.DB
         /// <summary>
         /// 计算增量值
         /// </summary>
-        public void CalcurateIncrementalValue()
+        public void CalculateIncrementalValue()
         {
             //差分値の最大値
             double newIncMax = _incMax;

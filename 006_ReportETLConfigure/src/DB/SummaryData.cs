@@ -15,7 +15,7 @@ namespace ReportETLConfigure.DB
 
         private static readonly int summaryTableNameLen = 128;
 
-        public TranstormationItem TrsItem
+        public TransformationItem TrsItem
         {
             get;
             set;
@@ -451,15 +451,15 @@ namespace ReportETLConfigure.DB
             return string.Format("InstanceId:{0}, Count:{1}, Sum:{2}, Max:{3}, Min:{4}, Avg:{5}", InstanceId, Count, Sum, Max, Min, Avg);
         }
 
-        public void CalcurateIncrementalValue()
+        public void CalculateIncrementalValue()
         {
-            this.fullRecords.CalcurateIncrementalValue();
+            this.fullRecords.CalculateIncrementalValue();
         }
 
         /// <summary>
         /// Clears only the new records. The carried-over totals stay in place.
         /// </summary>
-        public void CrearRecords()
+        public void ClearRecords()
         {
             this.fullRecords.RemoveAll();
         }

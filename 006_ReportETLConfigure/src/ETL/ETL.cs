@@ -192,7 +192,7 @@ namespace ReportETLConfigure.ETL {
             return inst;
         }
 
-        /// <param name="drv">drv:= Logical disk drvceletter(example : C: )</param>
+        /// <param name="drv">drv:= Logical disk drive letter(example : C: )</param>
         private static string formatAddInfo(string drv, string type, string kind, string oName, string vName, string wScale, string wSymbol,
                                             int gEnable = 0, int gId = 0, string gName = "", int mEnable = 0, int mId = 0, string mName = "",
                                             string mYValue = "0", string mYCond = "0", string mRValue = "0", string mRCond = "0" ) {

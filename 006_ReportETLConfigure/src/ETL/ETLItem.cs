@@ -83,37 +83,37 @@ namespace ReportETLConfigure.ETL
 
         /// <summary>
         /// no required setting
-        /// defalut value 0
+        /// default value 0
         /// </summary>
         public int GrpEnable { get; set; }
 
         /// <summary>
         /// no required setting
-        /// defalut value 0
+        /// default value 0
         /// </summary>
         public int GrpId { get; set; }
 
         /// <summary>
         /// no required setting
-        /// defalut value string.Empty
+        /// default value string.Empty
         /// </summary>
         public string GrpName { get; set; }
 
         /// <summary>
         /// no required setting
-        /// defalut value 0
+        /// default value 0
         /// </summary>
         public int MonEnable { get; set; }
 
         /// <summary>
         /// no required setting
-        /// defalut value 0
+        /// default value 0
         /// </summary>
         public int MonId { get; set; }
 
         /// <summary>
         /// no required setting
-        /// defalut value string.Empty
+        /// default value string.Empty
         /// </summary>
         public string MonName { get; set; }
 
@@ -753,12 +753,12 @@ string mYValue = "0", string mYCond = "0", string mRValue = "0", string mRCond =
             string mRCond = "0";
             int gEnable = 0;
             int gId = 0;
-            string grpn = "";
+            string gName = "";
             int monEnable = 0;
             int monId = 0;
-            string monn = "";
+            string mName = "";
 
-            baseParseAddInfo(addInfo, ref kindVal, ref objVal, ref valName, ref wScale, ref wSymbol, ref mYValue, ref mYCond, ref mRValue, ref mRCond, ref gEnable, ref gId, ref grpn, ref monEnable, ref monId, ref monn);
+            baseParseAddInfo(addInfo, ref kindVal, ref objVal, ref valName, ref wScale, ref wSymbol, ref mYValue, ref mYCond, ref mRValue, ref mRCond, ref gEnable, ref gId, ref gName, ref monEnable, ref monId, ref mName);
             // 字句解析し，ETLItemにKeyValueを設定
             item.Kind = kindVal;
             item.ObjectName = objVal;
@@ -768,10 +768,10 @@ string mYValue = "0", string mYCond = "0", string mRValue = "0", string mRCond =
 
             item.GrpEnable = gEnable;
             item.GrpId = gId;
-            item.GrpName = grpn;
+            item.GrpName = gName;
             item.MonEnable = monEnable;
             item.MonId = monId;
-            item.MonName = monn;
+            item.MonName = mName;
             item.MonY_Value = mYValue;
             item.MonY_Cond = mYCond;
             item.MonR_Value = mRValue;
@@ -958,9 +958,9 @@ string mYValue = "0", string mYCond = "0", string mRValue = "0", string mRCond =
             get
             {
                 int ret = 0;
-                // Yields 0 when Extentions.ToInt leaves its out value unset, assuming that is its
+                // Yields 0 when Extensions.ToInt leaves its out value unset, assuming that is its
                 // behavior on text that is not a number.
-                Extentions.ToInt(conf.Element(BomETLConfigure.PTarget).Value, out ret);
+                LIB.Extensions.ToInt(conf.Element(BomETLConfigure.PTarget).Value, out ret);
                 return ret;
             }
             set

@@ -470,11 +470,11 @@ namespace ReportETLConfigure.ETL
             //サンプリング対象
             if (!this.TargetPCs.Count.Equals(0))
             {
-                foreach(PerfCounter exludeItem in trs.EPCs)
+                foreach(PerfCounter excludeItem in trs.EPCs)
                 {
-                    if(this.TargetItems.Contains(exludeItem))
+                    if(this.TargetItems.Contains(excludeItem))
                     {
-                        this.TargetItems.Remove(exludeItem);
+                        this.TargetItems.Remove(excludeItem);
                     }
                 }
             }
@@ -714,14 +714,14 @@ namespace ReportETLConfigure.ETL
         /// Builds a PTargets group named contentName holding each item's own Conf element. Adding
         /// an element that already has a parent copies it, so the items' elements are not moved.
         /// </summary>
-        private XElement GetXElement<T>(string contentName, List<T> targeItems) 
+        private XElement GetXElement<T>(string contentName, List<T> targetItems) 
             where T : ETLItem
         {
             XElement xe = new XElement(BomETLConfigure.PTargets);
 
             xe.Add(new XElement(BomETLConfigure.PMeta, contentName));
 
-            foreach(T item in targeItems)
+            foreach(T item in targetItems)
             {
                 xe.Add(item.Conf);
             }

@@ -305,10 +305,10 @@ namespace ReportETLConfigure.ETL
                 //若沒此Element 為 0
                 if (Pname == null)
                     conf.Add(new XElement(PEventID, 0));
-                // If ToInt fails to parse, what is returned depends on how Extentions.ToInt sets
+                // If ToInt fails to parse, what is returned depends on how Extensions.ToInt sets
                 // its out value; the Int32.MinValue start value does not survive an out call.
                 int number = Int32.MinValue;
-                Extentions.ToInt(conf.Element(PEventID).Value, out number);
+                LIB.Extensions.ToInt(conf.Element(PEventID).Value, out number);
                 return number;
             }
             set

@@ -20,7 +20,7 @@ namespace ReportETLConfigure.ETL
         public static XName PCategory = BomETLConfigure.ns + "Category";
 
         /// <summary>
-        /// PeefCounter namespace
+        /// PerfCounter namespace
         /// </summary>
         public static XName PCounter = BomETLConfigure.ns + "Counter";
 
@@ -85,7 +85,7 @@ namespace ReportETLConfigure.ETL
         }
 
         /// <summary>
-        /// PerfCounetr kind
+        /// PerfCounter kind
         /// </summary>
         public static string ItemType
         {
@@ -293,7 +293,7 @@ namespace ReportETLConfigure.ETL
             // The list overload rebuilds ObjectName and ValueName, so the raw DB values are
             // written back afterwards.
             var ptr = Parse(
-                (long)monItem.WatchSetupId,
+                monItem.WatchSetupId,
                 monItem.MonitorType,
                 monItem.ObjectName,
                 monItem.ValueName,
@@ -308,7 +308,7 @@ namespace ReportETLConfigure.ETL
         /// <summary>
         /// parse DB "MonitorItem.AddInfo" 
         /// </summary>
-        /// <param name="setupId">Enviroment No</param>
+        /// <param name="setupId">Environment No</param>
         /// <param name="addInfo">Additional Info</param>
         /// <returns>PerfCounter object</returns>
         public static PerfCounter Parse(long setupId, string addInfo)

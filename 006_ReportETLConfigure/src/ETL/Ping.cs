@@ -18,7 +18,7 @@ namespace ReportETLConfigure.ETL
         public static XName PFace = BomETLConfigure.ns + "Face";
 
         /// <summary>
-        /// PeefCounter namespace
+        /// PerfCounter namespace
         /// </summary>
         public static XName PType = BomETLConfigure.ns + "Type";
 
@@ -76,7 +76,7 @@ namespace ReportETLConfigure.ETL
         }
 
         /// <summary>
-        /// PerfCounetr kind
+        /// PerfCounter kind
         /// </summary>
         public static string ItemType
         {
@@ -180,7 +180,7 @@ namespace ReportETLConfigure.ETL
         {
             // Object and value names are written back after the list overload, which has already
             // set them from the same row.
-            var pin = Parse((long)monItem.WatchSetupId,
+            var pin = Parse(monItem.WatchSetupId,
                 monItem.MonitorType,
                 monItem.ObjectName,
                 monItem.ValueName,
@@ -194,7 +194,7 @@ namespace ReportETLConfigure.ETL
         /// <summary>
         /// parse DB "MonitorItem.AddInfo" 
         /// </summary>
-        /// <param name="setupId">Enviroment No</param>
+        /// <param name="setupId">Environment No</param>
         /// <param name="addInfo">Additional Info</param>
         /// <returns>Ping object</returns>
         public static Ping Parse(long setupId, string addInfo)

@@ -14,7 +14,7 @@ using ReportETLConfigure.ETL.Item;
 namespace ReportETLConfigure.ETL
 {
     /// <summary>
-    /// task subject to applay transaction
+    /// task subject to apply transaction
     /// 
     /// <transformation>
     ///     <targets> # sampling
@@ -57,7 +57,7 @@ namespace ReportETLConfigure.ETL
         public TransType TType { get; private set; }
         public SamplingInterval Interval { get; private set; }
         /// <summary>
-        /// exclus PerformanceCounters before aggregationo
+        /// exclus PerformanceCounters before aggregation
         /// </summary>
         public List<PerfCounter> EPCs { get; private set; }
         /// <summary>

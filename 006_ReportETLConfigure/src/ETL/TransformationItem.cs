@@ -13,10 +13,10 @@ using ReportETLConfigure.ETL.Item;
 namespace ReportETLConfigure.ETL
 {
     /// <summary>
-    /// Base transformation that drops rows whose numeric value is above UbnormalThreshold;
+    /// Base transformation that drops rows whose numeric value is above AbnormalThreshold;
     /// subclasses raise or lower that threshold in Prepare.
     /// </summary>
-    public class TranstormationItem
+    public class TransformationItem
     {
         /// <summary>
         /// 1000,000,000,000,000bit = 1000,000,000,000Kbit = 1000,000,000Mbit = 1000,000Gbit = 1000Tbit = 1Pbit
@@ -38,19 +38,19 @@ namespace ReportETLConfigure.ETL
         }
 
         #region field,property
-        public int InstanfceSetupId { get; protected set; }
+        public int InstanceSetupId { get; protected set; }
         public int WatchSetupId { get; protected set; }
         public bool Enable { get; protected set; }
-        public long UbnormalThreshold { get; protected set; }
+        public long AbnormalThreshold { get; protected set; }
         #endregion field,property
 
-        public TranstormationItem(ETLItem item)
+        public TransformationItem(ETLItem item)
         {
-            this.InstanfceSetupId = int.MinValue;
+            this.InstanceSetupId = int.MinValue;
             this.WatchSetupId = int.MinValue;
             this.Enable = false;
             // long.MaxValue means nothing is rejected until Prepare sets a real threshold.
-            this.UbnormalThreshold = long.MaxValue;
+            this.AbnormalThreshold = long.MaxValue;
         }
         /// <summary>
         /// Rows whose Value is not an integer are kept and are never counted. Rejects are collected
@@ -66,7 +66,7 @@ namespace ReportETLConfigure.ETL
             {
                 long val = long.MinValue;
                 if (long.TryParse(r.Value, out val))
-                {   if (val > this.UbnormalThreshold)
+                {   if (val > this.AbnormalThreshold)
                     {   rejects.Add(r);
                     }
                 }
@@ -84,10 +84,10 @@ namespace ReportETLConfigure.ETL
     /// <summary>
     /// converts the legacy network adapter bytes per sec data based on Windows Management to an expected Bom itemset
     /// 
-    /// network adapter max bandwith depend on hardware type of ones
+    /// network adapter max bandwidth depend on hardware type of ones
     /// prepared for network adapter name, unsigned int for link speed
     /// </summary>
-    public class NicInfoBytesPerSec : TranstormationItem
+    public class NicInfoBytesPerSec : TransformationItem
     {
         public static bool IsApplicable(ETLItem item)
         {
@@ -150,7 +150,7 @@ namespace ReportETLConfigure.ETL
         public NicInfoBytesPerSec(ETLItem item, int iid, int wsid, DateTime dt)
             :this(item)
         {
-            this.InstanfceSetupId = iid;
+            this.InstanceSetupId = iid;
             this.WatchSetupId = wsid;
             this.Date = dt;
         }
@@ -159,10 +159,10 @@ namespace ReportETLConfigure.ETL
         {
             List<object> records = new List<object>();
             // The accessor is cast without a type check, so anything that is not a Bom6Report
-            // makes bca null and throws on IsOpen.
-            Bom6Report bca = rda as Bom6Report;
+            // makes report null and throws on IsOpen.
+            Bom6Report report = rda as Bom6Report;
 #pragma warning disable IDE0041 // 'is null' 式を使用する
-            if (bca.IsOpen)
+            if (report.IsOpen)
             {
                 // narrow down the table by NIC name
                 bool flat = false;
@@ -186,11 +186,11 @@ namespace ReportETLConfigure.ETL
                 {
                     List<NetworkInterfaceDATA> ns;
                     string q = string.Format(query.ToString(),
-                                                viewname, this.InstanfceSetupId
+                                                viewname, this.InstanceSetupId
                                             );
 
                     records.Clear();
-                    bca.ExecuteRead(q, getUbnormalThreshold, ref records);
+                    report.ExecuteRead(q, getAbnormalThreshold, ref records);
                     if (!records.Count.Equals(0))
                     {   ns = records.Select(r => r as NetworkInterfaceDATA).ToList();
                         // First tries an exact description match, then falls back to a substring
@@ -209,7 +209,7 @@ namespace ReportETLConfigure.ETL
                         // to get bytes. Example: 1000000000 gives 250000000 bytes per second. A
                         // speed that was clamped to 0 is unusable and leaves the threshold as it is.
                         if (0 < first.Speed)
-                        {   this.UbnormalThreshold = first.Speed * 2/*Duplex mode*/ / 8/*sec per byte*/;
+                        {   this.AbnormalThreshold = first.Speed * 2/*Duplex mode*/ / 8/*sec per byte*/;
                         }
                     }
                     // Stops at the first view that produced a match.
@@ -223,7 +223,7 @@ namespace ReportETLConfigure.ETL
         /// </summary>
         /// <param name="reader"></param>
         /// <param name="records"></param>
-        public void getUbnormalThreshold(SqlDataReader reader, ref List<object> records)
+        public void getAbnormalThreshold(SqlDataReader reader, ref List<object> records)
         {
             Dictionary<string, int> dic = new Dictionary<string, int>();
             while (reader.Read())
@@ -240,7 +240,7 @@ namespace ReportETLConfigure.ETL
                 string ConfigManagerErrorCode = reader["ConfigManagerErrorCode"].ToString();
                 // Adapters reporting configuration error code 22 are skipped.
                 if (ConfigManagerErrorCode.TrimEnd().Equals("22"))
-                {   continue;// inbalid
+                {   continue;// invalid
                 }
                 NetworkInterfaceDATA data = new NetworkInterfaceDATA(instance_setup_id, Description, IPAddress, IPSubnet, SpeedNetworkAdapter, SpeedLinkSpeed, ConfigManagerErrorCode);
                 // Repeated descriptions get " _1", " _2" and so on appended, so each adapter stays

@@ -75,7 +75,7 @@ namespace ReportETLConfigure.ETL
 
         public static VMTasklog Parse(XElement xe, bool isExc = false)
         {
-            var item = ParseFromElemnt(xe, isExc);
+            var item = ParseFromElement(xe, isExc);
 
             return item;
         }
@@ -200,7 +200,7 @@ namespace ReportETLConfigure.ETL
             return item;
         }
 
-        static VMTasklog ParseFromElemnt(XElement xe, bool isExc = false)
+        static VMTasklog ParseFromElement(XElement xe, bool isExc = false)
         {
             var elo = xe.Element(PObject);
             if (elo == null)
@@ -235,7 +235,7 @@ namespace ReportETLConfigure.ETL
         static VMTasklog ParseFromSource(string ln)
         {
             VMTasklog item = null;
-            if (ln.Equals(VMTasklogHost.LogSoueceName))
+            if (ln.Equals(VMTasklogHost.LogSourceName))
             {
                 item = new VMTasklogHost();
                 item.ObjectName = isHostKey;
@@ -320,7 +320,7 @@ namespace ReportETLConfigure.ETL
                     if (k.Equals(eventID))
                     {
                         int ei = 0;
-                        if (Extentions.ToInt(val, out ei))
+                        if (LIB.Extensions.ToInt(val, out ei))
                             item.EventID = ei;
                     }
                     if (k.Equals(category))
@@ -364,33 +364,33 @@ namespace ReportETLConfigure.ETL
         /// <summary>
         /// This exact string is what ParseFromSource compares against to pick the host item.
         /// </summary>
-        public static readonly string LogSoueceName = "TaskLog_HostAgent";
+        public static readonly string LogSourceName = "TaskLog_HostAgent";
         public static string ItemType { get { return BomETLConfigure.CVMTasklogHost; } }
 
         public VMTasklogHost()
-            : base(ItemType, LogSoueceName)
+            : base(ItemType, LogSourceName)
         {
             this.ObjectName = isHostKey;
         }
 
         public VMTasklogHost(XElement xe, bool isExc = false)
-            : base(xe, ItemType, LogSoueceName, isExc)
+            : base(xe, ItemType, LogSourceName, isExc)
         {
         }
     }
 
     public class VMTasklogVCenter : VMTasklog
     {
-        public static readonly string LogSoueceName = "TaskLog_VirtualCenter";
+        public static readonly string LogSourceName = "TaskLog_VirtualCenter";
         public static string ItemType { get { return BomETLConfigure.CVMTasklogVCenter; } }
 
         public VMTasklogVCenter()
-            : base(ItemType, LogSoueceName)
+            : base(ItemType, LogSourceName)
         {
             this.ObjectName = isVCenterKey;
         }
         public VMTasklogVCenter(XElement xe, bool isExc = false)
-            : base(xe, ItemType, LogSoueceName, isExc)
+            : base(xe, ItemType, LogSourceName, isExc)
         {
         }
     }

@@ -141,7 +141,7 @@ namespace ReportETLConfigure.ETL
 
 	#endregion
 
-	#region Constructer
+	#region Constructor
 
 		/// <summary>
 		/// A new item starts from an empty Target element that holds only the kind. The object and
@@ -170,7 +170,7 @@ namespace ReportETLConfigure.ETL
 			this.LogSource = logSource;
 		}
 
-	#endregion //Constructer
+	#endregion //Constructor
 
 	#region Specified Parse
 
@@ -183,7 +183,7 @@ namespace ReportETLConfigure.ETL
 		/// <returns></returns>
 		public static VMEvtlog Parse(XElement xe, bool isExc = false)
 		{
-			return VMEvtlog.ParseFromElemnt(xe, isExc);
+			return VMEvtlog.ParseFromElement(xe, isExc);
 		}
 
 		/// <summary>
@@ -351,7 +351,7 @@ namespace ReportETLConfigure.ETL
 		/// </summary>
 		/// <param name="xe"></param>
 		/// <returns></returns>
-		private static VMEvtlog ParseFromElemnt(XElement xe, bool isExc = false)
+		private static VMEvtlog ParseFromElement(XElement xe, bool isExc = false)
 		{
 			// The Object element decides the subtype, so an element without one cannot be
 			// classified and throws.
@@ -410,7 +410,7 @@ namespace ReportETLConfigure.ETL
 			VMEvtlog item = null;
 			// The log source name picks the subtype. An empty string, which ParseFromAddInfo
 			// passes when the LogSource key is absent, gives a vCenter item.
-			if (ln.Equals(VMEvtlogHost.LogSoueceName))
+			if (ln.Equals(VMEvtlogHost.LogSourceName))
 			{
 				item = new VMEvtlogHost();
 				item.ObjectName = VMEvtlog.isHostKey;
@@ -555,7 +555,7 @@ namespace ReportETLConfigure.ETL
 						int num = 0;
 						// Text that does not convert to an int leaves EventID at its previous
 						// value.
-						if (Extentions.ToInt(val, out num))
+						if (LIB.Extensions.ToInt(val, out num))
 						{
 							item.EventID = num;
 						}
@@ -577,7 +577,7 @@ namespace ReportETLConfigure.ETL
 			return result;
 		}
 
-		#region implements Equals, GethashCode
+		#region implements Equals, GetHashCode
 
 		public override bool Equals(object obj)
 		{
@@ -609,7 +609,7 @@ namespace ReportETLConfigure.ETL
 					this.LogSource.GetHashCode();
 		}
 
-		#endregion //implements Equals, GethashCode
+		#endregion //implements Equals, GetHashCode
 	}
 
 	/// <summary>
@@ -621,7 +621,7 @@ namespace ReportETLConfigure.ETL
 		/// <summary>
 		/// その固有ロググループの場合イベントログ名が固定なためKeyが兼用
 		/// </summary>
-		public static readonly string LogSoueceName = "EventLog_HostAgent";
+		public static readonly string LogSourceName = "EventLog_HostAgent";
 
 		public static string ItemType
 		{
@@ -635,9 +635,9 @@ namespace ReportETLConfigure.ETL
 		/// コンストラクタ
 		/// </summary>
 		public VMEvtlogHost() :
-			base(ItemType, LogSoueceName)
+			base(ItemType, LogSourceName)
 		{
-			// The ObjectName key "HostAgent" is what ParseFromElemnt and ParseFromObjectName test,
+			// The ObjectName key "HostAgent" is what ParseFromElement and ParseFromObjectName test,
 			// so a host item read back keeps its type.
 			this.ObjectName = VMEvtlog.isHostKey;
 		}
@@ -648,7 +648,7 @@ namespace ReportETLConfigure.ETL
 		/// <param name="xe"></param>
 		/// <param name="isExc"></param>
 		public VMEvtlogHost(XElement xe, bool isExc = false) :
-			base(xe, ItemType, LogSoueceName, isExc)
+			base(xe, ItemType, LogSourceName, isExc)
 		{
 
 		}
@@ -664,7 +664,7 @@ namespace ReportETLConfigure.ETL
 		/// <summary>
 		/// その固有ロググループの場合イベントログ名が固定なためKeyが兼用
 		/// </summary>
-		public static readonly string LogSoueceName = "EventLog_VirtualCenter";
+		public static readonly string LogSourceName = "EventLog_VirtualCenter";
 
 		public static string ItemType
 		{
@@ -678,7 +678,7 @@ namespace ReportETLConfigure.ETL
 		/// コンストラクタ
 		/// </summary>
 		public VMEvtlogVCenter() :
-			base(ItemType, LogSoueceName)
+			base(ItemType, LogSourceName)
 		{
 			// Any ObjectName other than "HostAgent" is read back as vCenter, so this value also
 			// round-trips.
@@ -691,7 +691,7 @@ namespace ReportETLConfigure.ETL
 		/// <param name="xe"></param>
 		/// <param name="isExc"></param>
 		public VMEvtlogVCenter(XElement xe, bool isExc = false) :
-			base(xe, ItemType, LogSoueceName, isExc)
+			base(xe, ItemType, LogSourceName, isExc)
 		{
 
 		}
@@ -790,7 +790,7 @@ namespace ReportETLConfigure.ETL
 
 	#endregion
 
-	#region Constructer
+	#region Constructor
 
 		protected VMPerf(string itemtype) :
 			base(new XElement(BomETLConfigure.PTarget,
@@ -820,7 +820,7 @@ namespace ReportETLConfigure.ETL
 
 		}
 
-	#endregion //Constructer
+	#endregion //Constructor
 
 	#region Specified Parse
 
@@ -1113,7 +1113,7 @@ namespace ReportETLConfigure.ETL
 
 		#endregion //Specified Format
 
-		#region implements Equals, GethashCode
+		#region implements Equals, GetHashCode
 
 		public override bool Equals(object obj)
 		{
@@ -1140,7 +1140,7 @@ namespace ReportETLConfigure.ETL
 			return this.Kind.GetHashCode();
 		}
 
-		#endregion //implements Equals, GethashCode
+		#endregion //implements Equals, GetHashCode
 	}
 
 	#region VMPerfHost

@@ -2,7 +2,7 @@ using System;
 
 namespace ReportETLConfigure.LIB
 {
-    public static class Extentions
+    public static class Extensions
     {
         public static bool ToInt(this string s, out int n)
         {

@@ -161,11 +161,11 @@ namespace ReportETLConfigure.LIB
         public static bool IsValidateSQLServer(string sqlserver)
         {
             string address = sqlserver;
-            int indexOfPortCharactor = sqlserver.IndexOf("\\");
-            if (0 <= indexOfPortCharactor)
+            int indexOfBackslash = sqlserver.IndexOf("\\");
+            if (0 <= indexOfBackslash)
     	    {
-                address = sqlserver.Substring(0, indexOfPortCharactor);
-                if ((sqlserver.Substring(indexOfPortCharactor + 1)).Length <= 0)
+                address = sqlserver.Substring(0, indexOfBackslash);
+                if ((sqlserver.Substring(indexOfBackslash + 1)).Length <= 0)
                 {
                     return false;
                 }

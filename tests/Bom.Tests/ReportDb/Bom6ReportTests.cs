@@ -28,9 +28,9 @@ namespace Bom.Tests.ReportDb
             Bom6Report report = Report();
             Assert.True(report.Open(false), report.LastErrorMsg);
             var et = Extraction(baseDate);
-            if (report.IsEnviromentChange(et, new Loading()))
+            if (report.IsEnvironmentChange(et, new Loading()))
             {
-                report.EnviromentChange(et, new Loading());
+                report.EnvironmentChange(et, new Loading());
             }
 
             return report;
@@ -59,10 +59,10 @@ namespace Bom.Tests.ReportDb
             Assert.True(report.Open(false));
             var et = Extraction(new DateTime(2025, 6, 1));
             var ld = new Loading();
-            report.EnviromentChange(et, ld);
+            report.EnvironmentChange(et, ld);
 
-            Assert.False(report.IsEnviromentChange(Extraction(new DateTime(2025, 6, 1)), ld));
-            Assert.True(report.IsEnviromentChange(Extraction(new DateTime(2025, 7, 1)), ld));
+            Assert.False(report.IsEnvironmentChange(Extraction(new DateTime(2025, 6, 1)), ld));
+            Assert.True(report.IsEnvironmentChange(Extraction(new DateTime(2025, 7, 1)), ld));
             Assert.Equal(0, Count("SELECT count(*) FROM dbo.t_collect_terms"));
             report.Close(false);
         }
@@ -74,7 +74,7 @@ namespace Bom.Tests.ReportDb
             StandInServer.Scalar("bom_report", "ALTER TABLE dbo.t_environmental RENAME TO t_environmental_away");
             try
             {
-                Assert.False(report.IsEnviromentChange(Extraction(new DateTime(2025, 7, 1)), new Loading()));
+                Assert.False(report.IsEnvironmentChange(Extraction(new DateTime(2025, 7, 1)), new Loading()));
             }
             finally
             {
