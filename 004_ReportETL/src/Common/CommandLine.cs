@@ -88,62 +88,62 @@ namespace Common
 
     public string CreateCommandLine()
     {
-      StringBuilder _StringBuilder = new StringBuilder();
+      StringBuilder commandLine = new StringBuilder();
       foreach (KeyValuePair<string, List<string>> kvp in _ParamMap)
       {
         string paramName = kvp.Key;
         foreach (string paramValue in kvp.Value)
         {
-          if (_StringBuilder.Length > 0)
+          if (commandLine.Length > 0)
           {
-            _StringBuilder.Append(" ");
+            commandLine.Append(" ");
           }
           if (paramValue != null)
           {
             // Quotes wrap the whole "-name:value" token, with inner quotes escaped as \".
             if (paramValue.Contains(" ") || (paramValue.Contains("\"")))
             {
-              _StringBuilder.Append("\"-");
-              _StringBuilder.Append(paramName);
-              _StringBuilder.Append(":");
-              _StringBuilder.Append(paramValue.Replace("\"", "\\\""));
-              _StringBuilder.Append("\"");
+              commandLine.Append("\"-");
+              commandLine.Append(paramName);
+              commandLine.Append(":");
+              commandLine.Append(paramValue.Replace("\"", "\\\""));
+              commandLine.Append("\"");
             }
             else
             {
-              _StringBuilder.Append("-");
-              _StringBuilder.Append(paramName);
-              _StringBuilder.Append(":");
-              _StringBuilder.Append(paramValue);
+              commandLine.Append("-");
+              commandLine.Append(paramName);
+              commandLine.Append(":");
+              commandLine.Append(paramValue);
             }
           }
           else
           {
             // A null value is written as a bare "-name" with no colon.
-            _StringBuilder.Append("-");
-            _StringBuilder.Append(paramName);
+            commandLine.Append("-");
+            commandLine.Append(paramName);
           }
         }
       }
 
-      return _StringBuilder.ToString();
+      return commandLine.ToString();
     }
 
     private void ParseCommandLine(string[] args)
     {
       // Parse args (example from Main(string[] args))
-      Regex _Regex = new Regex(@"-([^ :]+)(?::)?(.*)");
+      Regex paramRegex = new Regex(@"-([^ :]+)(?::)?(.*)");
       // Declared outside the loop so a non-matching arg attaches to the last seen name; before any
       // name it goes under the empty name.
       string paramName = "";
       foreach (string arg in args)
       {
         string paramValue = "";
-        Match _Match = _Regex.Match(arg);
-        if (_Match.Success)
+        Match match = paramRegex.Match(arg);
+        if (match.Success)
         {
-          paramName = _Match.Groups[1].Value;
-          paramValue = _Match.Groups[2].Value;
+          paramName = match.Groups[1].Value;
+          paramValue = match.Groups[2].Value;
         }
         else
         {

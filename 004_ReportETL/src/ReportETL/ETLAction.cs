@@ -272,15 +272,15 @@ namespace ReportETL
                     var targetNames = et.TargetItems.Select(r => r.Name).Distinct().ToList();
                     // Only tables missing for this term's start date are created; names already
                     // listed are removed from the request first.
-                    var requTables = SummaryDATA.TableNames(term.StartDate, targetNames);
+                    var requiredTables = SummaryDATA.TableNames(term.StartDate, targetNames);
                     List<string> tables = new List<string>();
                     if (!ra.GetDataTableList(term.StartDate, ref tables))
                     {
                         Logger.Instance.Error(ra.LastErrorMsg);
                         throw new Exception(ra.LastErrorMsg);
                     }
-                    requTables.RemoveAll(tables.Contains);
-                    if (!ra.CreateTables(requTables))
+                    requiredTables.RemoveAll(tables.Contains);
+                    if (!ra.CreateTables(requiredTables))
                     {
                         Logger.Instance.Error(ra.LastErrorMsg);
                         throw new Exception(ra.LastErrorMsg);
@@ -326,13 +326,13 @@ namespace ReportETL
                     Logger.Instance.Trace("Inventory Update...");
                     foreach (var currSummaries in summaries.Values)
                     {
-                        foreach (SummaryDATA sammary in currSummaries)
+                        foreach (SummaryDATA summaryItem in currSummaries)
                         {
-                            if (sammary.TrsItem != null)
+                            if (summaryItem.TrsItem != null)
                             {
                                 // Every summary with a TrsItem is prepared against the report
                                 // database before any data is loaded.
-                                sammary.TrsItem.Prepare(ra);                            
+                                summaryItem.TrsItem.Prepare(ra);                            
                             }
                         }
                     }

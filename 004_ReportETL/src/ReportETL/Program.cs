@@ -25,24 +25,24 @@ namespace ReportETL
             Property arg = new Property();
             arg.ParseArgument(args);
 
-            string LogDirectryName = Properties.Settings.Default.LogDir;
+            string logDirectoryName = Properties.Settings.Default.LogDir;
             string LogFileName = "ReportETL_" + DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".log";
             string ErrorLogName = "ReportETL_Error.log";
 
             string LogFileFullPath = string.Empty;
 
-            if (!string.IsNullOrEmpty(LogDirectryName))
+            if (!string.IsNullOrEmpty(logDirectoryName))
             {
-                LogDirectryName = Path.GetFullPath(LogDirectryName);
+                logDirectoryName = Path.GetFullPath(logDirectoryName);
                 LogFileFullPath = Path.Combine(Properties.Settings.Default.LogDir, LogFileName);
             }
             else
             {
-                LogDirectryName = BomETLConfigure.GetBFDLogsDir();
-                LogFileFullPath = Path.Combine(LogDirectryName, LogFileName);
+                logDirectoryName = BomETLConfigure.GetBFDLogsDir();
+                LogFileFullPath = Path.Combine(logDirectoryName, LogFileName);
             }
             // The error log name is fixed, so each failed run replaces the previous error file.
-            string ErrorLogFullPath = Path.Combine(LogDirectryName, ErrorLogName);
+            string ErrorLogFullPath = Path.Combine(logDirectoryName, ErrorLogName);
             // The logger starts before anything else so that configuration failures are logged
             // too.
             Logger.Instance.Init(Properties.Settings.Default.LogLv, LogFileFullPath);
@@ -131,8 +131,8 @@ namespace ReportETL
         /// </summary>
         /// <param name="isSuccess">成否</param>
         /// <param name="logFileName">ログファイルパス</param>
-        /// <param name="errrLogName">エラー時ログファイルパス</param>
-        private static void LogFinally(bool isSuccess, string logFileName, string errrLogName)
+        /// <param name="errorLogName">エラー時ログファイルパス</param>
+        private static void LogFinally(bool isSuccess, string logFileName, string errorLogName)
         {
             if (!File.Exists(logFileName))
             {
@@ -144,11 +144,11 @@ namespace ReportETL
             {
                 //エラーの場合は Error専用ファイルを作成
                 //（いわゆるバッチ用連動ファイル。エラーファイルが存在している間は連続起動しない仕様側対応になる）
-                if (File.Exists(errrLogName))
+                if (File.Exists(errorLogName))
                 {
                     try
                     {
-                        File.Delete(errrLogName);
+                        File.Delete(errorLogName);
                     }
                     catch (Exception e)
                     {
@@ -157,7 +157,7 @@ namespace ReportETL
                 }
                 try
                 {
-                    File.Move(logFileName, errrLogName);
+                    File.Move(logFileName, errorLogName);
                 }
                 catch (Exception e)
                 {
