@@ -98,7 +98,7 @@ namespace ReportETLExclusionGenerator
             // keeps the log as the error log.
             using (var log = new MyLogger())
             {
-                log.Instance.Info($"=== ReportETLExclusionGenerator 開始  ===");
+                log.Instance.Info("=== ReportETLExclusionGenerator 開始  ===");
                 log.Instance.Info($"CSV: {options.CsvPath}");
                 log.Instance.Info($"Delete: {options.DeleteReportData}");
                 
@@ -137,7 +137,7 @@ namespace ReportETLExclusionGenerator
                     }
                 }
                 
-                log.Instance.Info($"=== ReportETLExclusionGenerator 終了 ===");
+                log.Instance.Info("=== ReportETLExclusionGenerator 終了 ===");
                 log.MakeSuccess();
                 return 0;
             }
@@ -355,7 +355,7 @@ namespace ReportETLExclusionGenerator
                     }
                     else
                     {
-                        logger.Info($"Report DB データ削除完了");
+                        logger.Info("Report DB データ削除完了");
                     }
                 }
                 return RESULT_CODE.SUCCESS;

@@ -20,9 +20,9 @@ namespace ReportETLExclusionGenerator.Services
             var records = new List<UserInfoRecord>();
             // The whitelist is read as Shift_JIS, so a UTF-8 file with Japanese headers fails the
             // header check.
-            var encodingList = Encoding.GetEncoding("shift_jis");
+            var encoding = Encoding.GetEncoding("shift_jis");
             
-            using (var reader = new StreamReader(csvPath, encodingList))
+            using (var reader = new StreamReader(csvPath, encoding))
             {
                 records = ReadUserInfo(reader);
             }
