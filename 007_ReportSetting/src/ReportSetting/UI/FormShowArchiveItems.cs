@@ -94,7 +94,7 @@ namespace ReportSetting.UI
         {
             String errMsg = String.Empty;
 
-            //vavalidation
+            //validation
             if (this.Validation(ref errMsg))
             {
                 this.canClose = true;
@@ -577,7 +577,7 @@ namespace ReportSetting.UI
         /// <summary>
         /// 監視オブジェクトの重複チェックを行う
         /// </summary>
-        private bool AddDistinct(ReportETLConfigure.ETL.ETLItem item, bool selectContrl = false)
+        private bool AddDistinct(ReportETLConfigure.ETL.ETLItem item, bool selectControl = false)
         {
             ListViewItem lvItem;
             // A duplicate is not added again. The existing row is selected instead and false is
@@ -592,7 +592,7 @@ namespace ReportSetting.UI
             else
             {
                 //falseの場合新規項目
-                Add(item, selectContrl);
+                Add(item, selectControl);
                 return true;
             }
         }
@@ -600,7 +600,7 @@ namespace ReportSetting.UI
         /// <summary>
         /// 監視オブジェクトを追加する
         /// </summary>
-        private void Add(ReportETLConfigure.ETL.ETLItem item, bool selectContrl = false)
+        private void Add(ReportETLConfigure.ETL.ETLItem item, bool selectControl = false)
         {
             ListViewItem lvItem = new ListViewItem();
             lvItem.Checked = false;
@@ -610,7 +610,7 @@ namespace ReportSetting.UI
             lvItem.SubItems.Add(item.ListViewItemObject);
             lvItem.SubItems.Add(item.ListViewItemValue);
             // Only the Add button passes true, so rows loaded on show are not selected.
-            if (selectContrl)
+            if (selectControl)
             {
                 this.selectedOff();
                 this.setSelected(ref lvItem, true);

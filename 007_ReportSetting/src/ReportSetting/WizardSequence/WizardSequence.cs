@@ -494,12 +494,12 @@ namespace ReportSetting.WizardSequence
                         tmpUi.SetTryRDBCon(rdb.DbTryConnect);
                     }
 
-                    UISequence TmpUi = tmpUi.Run();
+                    UISequence nextUi = tmpUi.Run();
                     // Carry Prop and the closing position forward, so the next form opens where
                     // the user left the previous one.
                     this.Prop = tmpUi.Prop;
                     p = tmpUi.Location;
-                    tmpUi = TmpUi;
+                    tmpUi = nextUi;
                 }
             }
             catch (Exception e)

@@ -40,7 +40,7 @@ namespace Wizard.Connection
         }
         #endregion
 
-        #region Constractor
+        #region Constructor
         /// <summary>
         /// コンストラクタ
         /// </summary>

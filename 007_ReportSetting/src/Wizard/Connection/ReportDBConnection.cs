@@ -41,7 +41,7 @@ namespace Wizard.Connection
         }
         #endregion
 
-        #region Constractor
+        #region Constructor
         /// <summary>
         /// コンストラクタ
         /// </summary>
@@ -136,7 +136,7 @@ namespace Wizard.Connection
         /// </summary>
         /// <param name="tds">タームデータ</param>
         /// <returns>タームデータ</returns>
-        public bool DbGetTermmList(ref List<TermDATA> tds)
+        public bool DbGetTermList(ref List<TermDATA> tds)
         {
             bool ret = true;
             try

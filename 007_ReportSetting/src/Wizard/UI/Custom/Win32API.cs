@@ -107,7 +107,7 @@ namespace Wizard.UI.Custom
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool AttachConsole(int dwProcessId);
 
-        // Retreive the processes attached to specific console //
+        // Retrieve the processes attached to specific console //
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern int GetConsoleProcessList([In, Out] int[] lpdwProcessList, int dwProcessCount);
 
