@@ -22,7 +22,7 @@ namespace BomRouteSelectorKicker.Arguments
             // If the setting is not one of the accepted levels, the setter below ignores it and
             // LogLevel stays null.
             this.LogLevel = Properties.Settings.Default.LogLevel.ToLower(CultureInfo.CurrentCulture);
-            this.Tm = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+            this.Timestamp = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             this.Pid = Process.GetCurrentProcess().Id.ToString();
 
             this.MailSettingYaml = string.Format("{0}_MailSetting{1}", this.FilePrefix, ext);
@@ -36,7 +36,7 @@ namespace BomRouteSelectorKicker.Arguments
         {
             get
             {
-                return string.Format("{0}_{1}", this.Tm, this.Pid);
+                return string.Format("{0}_{1}", this.Timestamp, this.Pid);
             }
         }
 
@@ -53,16 +53,16 @@ namespace BomRouteSelectorKicker.Arguments
                 // value in place.
                 if (!string.IsNullOrEmpty(value))
                 {
-                    var llCheck = value.ToLower(CultureInfo.CurrentCulture);
-                    if (llCheck.Equals("panic") ||
-                        llCheck.Equals("fatal") ||
-                        llCheck.Equals("error") ||
-                        llCheck.Equals("warn") ||
-                        llCheck.Equals("info") ||
-                        llCheck.Equals("debug") ||
-                        llCheck.Equals("trace"))
+                    var level = value.ToLower(CultureInfo.CurrentCulture);
+                    if (level.Equals("panic") ||
+                        level.Equals("fatal") ||
+                        level.Equals("error") ||
+                        level.Equals("warn") ||
+                        level.Equals("info") ||
+                        level.Equals("debug") ||
+                        level.Equals("trace"))
                     {
-                        this.Loglevel = llCheck;
+                        this.Loglevel = level;
                     }
                 }
             }
@@ -113,7 +113,7 @@ namespace BomRouteSelectorKicker.Arguments
         public string CurlParameterFile { get; set; }
 
         private string Loglevel { get; set; }
-        private string Tm { get; set; }
+        private string Timestamp { get; set; }
 
         private string Pid { get; set; }
 

@@ -8,7 +8,7 @@ namespace BomHttps.Crypt.BUS
     {
         private static readonly string PRIRIMEX_AUTOUPDATE_CSP = "PririmexAutoUpdateCsp";
         private static readonly string PRIRIMEX_AUTOUPDATE_ENCRYPTKEY = "<ENCRYPTION_PASSPHRASE>";
-        private static readonly uint KEYLENGHT_128 = 0x00800000;
+        private static readonly uint KEYLENGTH_128 = 0x00800000;
 
         private static IntPtr GetKeyContainer(string name)
         {
@@ -61,7 +61,7 @@ namespace BomHttps.Crypt.BUS
         private static IntPtr GetDeriveKey(IntPtr phProv, IntPtr phHash)
         {
             IntPtr hSessionKey = IntPtr.Zero;
-            if (!AdvApi32.CryptDeriveKey(phProv, AdvApi32.CALG_RC4, phHash, KEYLENGHT_128, ref hSessionKey))
+            if (!AdvApi32.CryptDeriveKey(phProv, AdvApi32.CALG_RC4, phHash, KEYLENGTH_128, ref hSessionKey))
             {
                 throw new System.ComponentModel.Win32Exception(
                                     string.Format("CryptDeriveKeyの呼び出しに失敗しました。error=0x{0:X}",
@@ -140,9 +140,9 @@ namespace BomHttps.Crypt.BUS
 
                 //暗号化文字列のバイト配列取得
                 byte[] encData = Convert.FromBase64String(encText);
-                uint Length = (uint)encData.Length;
+                uint length = (uint)encData.Length;
                 //セッションキーで復号化する
-                if (!AdvApi32.CryptDecrypt(phSessionKey, IntPtr.Zero, true, 0, encData, ref Length))
+                if (!AdvApi32.CryptDecrypt(phSessionKey, IntPtr.Zero, true, 0, encData, ref length))
                 {
                     throw new System.ComponentModel.Win32Exception(
                                         string.Format("CryptDecryptの呼び出しに失敗しました。error=0x{0:X}",
@@ -150,7 +150,7 @@ namespace BomHttps.Crypt.BUS
                 }
 
                 //平文文字列を返却
-                return System.Text.Encoding.ASCII.GetString(encData, 0, (int)Length);
+                return System.Text.Encoding.ASCII.GetString(encData, 0, (int)length);
             }
             finally
             {
