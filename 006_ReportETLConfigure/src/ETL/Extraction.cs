@@ -792,7 +792,7 @@ namespace ReportETLConfigure.ETL
             return xe;
         }
 
-        public XElement GetNetWorkAdaptorList()
+        public XElement GetNetworkAdapterList()
         {
             return GetXElement<Item.NetworkAdapter>(BomETLConfigure.CNetworkAdapter, this.TargetNetworkAdapters);
         }
@@ -990,7 +990,7 @@ namespace ReportETLConfigure.ETL
 
             xe.Add(this.GetNicList());
 
-            xe.Add(this.GetNetWorkAdaptorList());
+            xe.Add(this.GetNetworkAdapterList());
 
             xe.Add(this.GetAllProcList());
 
@@ -1040,7 +1040,7 @@ namespace ReportETLConfigure.ETL
 
             xe.Add(this.GetNicList());
 
-            xe.Add(this.GetNetWorkAdaptorList());
+            xe.Add(this.GetNetworkAdapterList());
 
             xe.Add(this.GetAllProcList());
 
